@@ -1,0 +1,194 @@
+using System;
+using System.Linq;
+
+using Android.App; // platform
+using Android.Content;
+using Android.Runtime;
+using Android.Views;
+using Android.Widget;
+using Android.OS;
+using Android.Media;
+using System.Linq;
+
+using Java.Net;
+using Java.IO;
+using Java.Lang;
+using Java.Text;
+using Java.Util;
+
+using Android.Graphics;
+
+
+using Graphics = VALRABEX.Graphics;
+
+namespace VALRABEX {
+    public class AuthorsMenu : ctrl {
+        Graphics.GraphicsDevice GD;
+        Graphics.SpriteBatch spriteBatch;
+        public VALRABEX.Graphics.RenderTarget2D resTex;
+        TextBoxGame[] tbAchieves;
+        public int _scroll;
+        public int MaxScroll;
+        Graphics.Textures txCollect;
+        public AuthorsMenu(Graphics.GraphicsDevice _gd, Graphics.SpriteBatch _sb, int WD, int HT, Graphics.Textures texCollect) {
+            GD = _gd;
+            spriteBatch = _sb;
+
+            Top = 0;
+            Left = 0;
+            Width = WD;
+            Height = HT;
+            txCollect = texCollect;
+            resTex = new VALRABEX.Graphics.RenderTarget2D(Width, Height);
+            GD.SetRenderTarget(resTex);
+            GD.Clear(new Android.Graphics.Color(255, 255, 255, 0));
+            GD.SetSecondRenderTarget();
+        }
+
+        public void Init() {
+            tbAchieves = new TextBoxGame[5];
+            int width = (int)(Width - Width / 4.5f * 2);
+            int topIndex = (int)(Height / 10.0f);
+            int ind = 0;
+
+            tbAchieves[ind] = new TextBoxGame(GD, spriteBatch, width, topIndex, GD.Handy, txCollect);
+            tbAchieves[ind].Left = (int)(Width / 4.5f);
+            tbAchieves[ind].Top = 0;
+            tbAchieves[ind].Parent = this;
+            tbAchieves[ind].Init();
+            tbAchieves[ind].TextAlign = textAlign.hLeft;
+            tbAchieves[ind].SetFontSizeByHeight((int)(GD.fontSize));
+            tbAchieves[ind].FakeBold = true;
+            tbAchieves[ind].VisibleRomb = true;
+            tbAchieves[ind].colRomb = Graphics.SpriteBatch.HSV2RGB(0.94722223f, 0.28f, .75f);
+            tbAchieves[ind].Text = "Авторы проекта:";
+
+            ind++;
+            tbAchieves[ind] = new TextBoxGame(GD, spriteBatch, width, topIndex, GD.Handy, txCollect);
+            tbAchieves[ind].Left = (int)(Width / 3);
+            tbAchieves[ind].Top = (int)(topIndex * 1.0f + tbAchieves[ind - 1].Top);
+            tbAchieves[ind].Parent = this;
+            tbAchieves[ind].Init();
+            tbAchieves[ind].perenos = false;
+            tbAchieves[ind].FakeItalic = true;
+            tbAchieves[ind].TextAlign = textAlign.hLeft;
+            tbAchieves[ind].SetFontSizeByHeight((int)(GD.fontSize));
+            tbAchieves[ind].Text = "Иван Петров\nСергей Смирнов";
+
+            ind++;
+            tbAchieves[ind] = new TextBoxGame(GD, spriteBatch, width, topIndex, GD.Handy, txCollect);
+            tbAchieves[ind].Left = (int)(Width / 4.5f);
+            tbAchieves[ind].Top = (int)(topIndex * 2.5f + tbAchieves[ind - 1].Top);
+            tbAchieves[ind].Parent = this;
+            tbAchieves[ind].Init();
+            tbAchieves[ind].TextAlign = textAlign.hLeft;
+            tbAchieves[ind].SetFontSizeByHeight((int)(GD.fontSize));
+            tbAchieves[ind].FakeBold = true;
+            tbAchieves[ind].VisibleRomb = true;
+            tbAchieves[ind].colRomb = Graphics.SpriteBatch.HSV2RGB(0.94722223f, 0.28f, .75f);
+            tbAchieves[ind].Text = "Дизайн:";
+
+            ind++;
+            tbAchieves[ind] = new TextBoxGame(GD, spriteBatch, width, topIndex, GD.Handy, txCollect);
+            tbAchieves[ind].Left = (int)(Width / 3);
+            tbAchieves[ind].Top = (int)(topIndex * 1.0f + tbAchieves[ind - 1].Top);
+            tbAchieves[ind].Parent = this;
+            tbAchieves[ind].Init();
+            tbAchieves[ind].perenos = false;
+            tbAchieves[ind].FakeItalic = true;
+            tbAchieves[ind].TextAlign = textAlign.hLeft;
+            tbAchieves[ind].SetFontSizeByHeight((int)(GD.fontSize));
+            tbAchieves[ind].isLink = true;
+            tbAchieves[ind].Text = "Мария Иванова";
+            tbAchieves[ind].OnClick += jul_OnClick;
+
+            ind++;
+            tbAchieves[ind] = new TextBoxGame(GD, spriteBatch, width, topIndex, GD.Handy, txCollect);
+            tbAchieves[ind].Left = (int)(Width / 5.5f);
+            tbAchieves[ind].Top = (int)(topIndex * 2.0f + tbAchieves[ind - 1].Top);
+            tbAchieves[ind].Parent = this;
+            tbAchieves[ind].Init();
+            tbAchieves[ind].perenos = false;
+            tbAchieves[ind].TextAlign = textAlign.hCenter;
+            tbAchieves[ind].SetFontSizeByHeight((int)(GD.fontSize));
+            tbAchieves[ind].isLink = true;
+            tbAchieves[ind].Text = "Наша группа";
+            tbAchieves[ind].OnClick += group_OnClick;
+
+            ind++;
+        }
+
+        private void group_OnClick(object sender, EventArgs e) {
+            Intent intent = new Intent(Intent.ActionView, Android.Net.Uri.Parse("https://community.example/notes-group"));
+            (GD.Context as Context).StartActivity(intent);
+        }
+
+        private void jul_OnClick(object sender, EventArgs e) {
+            Intent intent = new Intent(Intent.ActionView, Android.Net.Uri.Parse("https://portfolio.example/designer"));
+            (GD.Context as Context).StartActivity(intent);
+        }
+
+        public void Resize(int width, int height) {
+            Width = width;
+            Height = height;
+
+            resTex.ChangeSize(Width, Height);
+            bool reg = GD.Width > GD.Height;
+            int topIndex = reg ? Height / 10 : Height / 17;
+            int widthMe = (int)(Width - Width / 4.5f * 2);
+            topIndex = (int)(Height / 10.0f);
+            int ind = 0;
+
+            tbAchieves[ind].Left = (int)(Width / 4.5f);
+            tbAchieves[ind].Top = 0;
+            tbAchieves[ind].SetFontSizeByHeight((int)(GD.fontSize));
+
+            ind++;
+            tbAchieves[ind].Left = (int)(Width / 3);
+            tbAchieves[ind].Top = (int)(topIndex * 1.0f + tbAchieves[ind - 1].Top);
+            tbAchieves[ind].SetFontSizeByHeight((int)(GD.fontSize));
+
+            ind++;
+            tbAchieves[ind].Left = (int)(Width / 4.5f);
+            tbAchieves[ind].Top = (int)(topIndex * 2.5f + tbAchieves[ind - 1].Top);
+            tbAchieves[ind].SetFontSizeByHeight((int)(GD.fontSize));
+
+            ind++;
+            tbAchieves[ind].Left = (int)(Width / 3);
+            tbAchieves[ind].Top = (int)(topIndex * 1.0f + tbAchieves[ind - 1].Top);
+            tbAchieves[ind].SetFontSizeByHeight((int)(GD.fontSize));
+
+            ind++;
+            tbAchieves[ind].Left = (int)(Width / 5.5f);
+            tbAchieves[ind].Top = (int)(topIndex * 2.0f + tbAchieves[ind - 1].Top);
+            tbAchieves[ind].SetFontSizeByHeight((int)(GD.fontSize));
+
+            ind++;
+        }
+
+
+        public override void Refresh() {
+            for (int i = 0; i < Controls.Count(); i++) {
+                (Controls[i] as TextBoxGame).Update();
+            }
+            GD.SetRenderTarget(resTex);
+            GD.Clear(new Android.Graphics.Color(255, 255, 255, 0));
+            spriteBatch.Begin();
+
+            int maxWidth = Width / 3;
+            for (int i = 0; i < Controls.Count(); i++) {
+                TextBoxGame bt = Controls[i] as TextBoxGame;
+                if (bt.Top + bt.Width > 0 && bt.Top < Height) {
+                    bt.Refresh();
+                }
+            }
+
+            GD.SetSecondRenderTarget();
+        }
+
+        public override void Release() {
+            resTex.Release();
+            base.Release();
+        }
+    }
+}
