@@ -30,7 +30,8 @@ using Android.Views.InputMethods;
 using Java.Net;
 using Xamarin.InAppBilling;
 using Android.Content.PM;
-using Graphics;
+using VALRABEX.Graphics;
+using Graphics = VALRABEX.Graphics;
 using VALRABEX;
 using Core;
 using ArcManager;
@@ -1665,7 +1666,7 @@ namespace MusicNote
 					// МЕНЯЕМ СТАДИИ
 					Loading();
 					// НАЖИМАЕМ START
-					if (lg.WorkState == WorkStates.None)
+					if (lg.WorkState == WorkStates.unStarted)
 						lg.Start();
 					// ОКОНЧАНИЕ ЛОГОТИПА
 					if (lg.WorkState == WorkStates.Done && dbGM.LoadingDone)

@@ -6,7 +6,7 @@ using Android.Content.Res;
 
 using Android.Graphics;
 
-namespace Graphics
+namespace VALRABEX.Graphics
 {
 	public enum bFactors {
 		zero,

@@ -16,7 +16,7 @@ using Java.Lang.Reflect;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace Graphics
+namespace VALRABEX.Graphics
 {
 	public class PlateCenter : VALRABEX.ctrl
 	{

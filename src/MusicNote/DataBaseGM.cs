@@ -5,7 +5,7 @@ using OpenTK;
 using OpenTK.Graphics.ES11;
 
 using Core;
-using Graphics;
+using VALRABEX.Graphics;
 
 namespace MusicNote
 {
@@ -29,7 +29,12 @@ namespace MusicNote
 		btWatch = 128,
 		btFeedback = 0x100,
 		btDonate = 0x200,
-		btNextTime = 0x400
+		btNextTime = 0x400,
+		btYESNO = btBuy | btCancel,
+		btNEW_NO = btBegin | btCancel,
+		btNEW = btNext | btMenu,
+		btYES_NO_OPEN = btWatch | btCancel,
+		btFEEDBACK_DON_TURNOFF = btFeedback | btDonate | btNextTime
 	};
 	public struct NewMessage
 	{

@@ -1,7 +1,7 @@
 using System;
 using Android.Graphics;
 
-namespace Graphics
+namespace VALRABEX.Graphics
 {
 	public class Blot
 	{

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Android.Graphics;
 
-namespace Graphics
+namespace VALRABEX.Graphics
 {
 	/// <summary>
 	/// Рисует полоски только в resTex по координатам, заданным в диапазоне "0;1"

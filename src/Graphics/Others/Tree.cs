@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Android.Graphics;
 
-namespace Graphics
+namespace VALRABEX.Graphics
 {
 	public class tree
 	{

@@ -1,5 +1,5 @@
 using System;
-using Graphics;
+using VALRABEX.Graphics;
 using Core;
 using Decoder = System.Text.Decoder;
 using ArcManager;

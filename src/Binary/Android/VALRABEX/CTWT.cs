@@ -3,7 +3,7 @@ using System.IO;
 using System.Collections.Generic;
 using Android.Opengl;
 using OpenTK.Graphics.ES20;
-using Graphics;
+using VALRABEX.Graphics;
 namespace VALRABEX
 {
     public class ctwt:ctrl

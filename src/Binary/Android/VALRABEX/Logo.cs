@@ -1,5 +1,5 @@
 using System;
-using Graphics;
+using VALRABEX.Graphics;
 using OpenTK.Graphics.ES11;
 
 namespace VALRABEX

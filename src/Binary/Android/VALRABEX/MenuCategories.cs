@@ -3,7 +3,7 @@ using System.Linq;
 
 using OpenTK;
 using OpenTK.Graphics;
-using Graphics;
+using VALRABEX.Graphics;
 using System.Threading;
 using Android.Media;
 using Android.Graphics;

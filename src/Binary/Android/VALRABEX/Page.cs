@@ -1,6 +1,6 @@
 using OpenTK;
 using OpenTK.Graphics;
-using Graphics;
+using VALRABEX.Graphics;
 using Android.Graphics;
 
 namespace VALRABEX

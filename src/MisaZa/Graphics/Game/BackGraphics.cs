@@ -14,7 +14,7 @@ using Android.Widget;
 using Android.Opengl;
 
 
-namespace Graphics
+namespace VALRABEX.Graphics
 {   
     public class qu
     {

@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using Graphics;
+using VALRABEX.Graphics;
 using System.Timers;
 using Android.Graphics;
 

@@ -1,5 +1,5 @@
 using System;
-using Graphics;
+using VALRABEX.Graphics;
 using Android.Graphics;
 using System.Timers;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using Graphics;
+using VALRABEX.Graphics;
 using Core;
 
 namespace VALRABEX
