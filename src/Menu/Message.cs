@@ -1,0 +1,427 @@
+using System;
+using System.Collections.Generic;
+
+using Android.Graphics;
+
+using VALRABEX;
+using VALRABEX.Graphics;
+
+namespace MusicNote
+{
+	/// <summary>
+	/// Окно сообщения: заголовок, текст и кнопки ответа.
+	/// Рисуется в resTex в Refresh() (поток GL); Show/Close только меняют поля, их можно вызывать из любого потока.
+	/// </summary>
+	public class _message : ctrl
+	{
+		GraphicsDevice GD;
+		SpriteBatch spriteBatch;
+		Textures txCollect;
+		Texture2D tiny;
+		public RenderTarget2D resTex;
+
+		/// <summary>
+		/// Параметр сообщения (номер уровня, хинта, 911 = выход...)
+		/// </summary>
+		public int Param;
+
+		/// <summary>
+		/// Нажата кнопка окна; sender - нажатая ButtonMessage
+		/// </summary>
+		public event EventHandler OnAnswer;
+
+		volatile float _opacity = 0f;
+		/// <summary>
+		/// 1 - появление, -1 - исчезновение, 0 - нет
+		/// </summary>
+		int fadeRegime = 0;
+		readonly object fadeLock = new object();
+
+		TextBoxGame tbTitle;
+		TextBoxGame tbText;
+		/// <summary>
+		/// Старые элементы, освобождаются в Refresh (поток GL)
+		/// </summary>
+		List<ctrl> toRelease = new List<ctrl>();
+		volatile bool layoutPending;
+		int titleBand;
+
+		public static readonly Color colTitle = new Color(85, 112, 156);
+		public static readonly Color colButton = new Color(85, 112, 156);
+		public static readonly Color colButtonNo = new Color(150, 150, 150);
+
+		/// <summary>
+		/// Кнопки окна: флаг, номер ответа (case в MSG_OnAnswer), надпись. В этом порядке они и стоят в окне
+		/// </summary>
+		static readonly ButtonsMessageWindow[] btFlags = new ButtonsMessageWindow[] {
+			ButtonsMessageWindow.btOK, ButtonsMessageWindow.btNext, ButtonsMessageWindow.btBegin,
+			ButtonsMessageWindow.btBuy, ButtonsMessageWindow.btWatch, ButtonsMessageWindow.btRate,
+			ButtonsMessageWindow.btFeedback, ButtonsMessageWindow.btDonate, ButtonsMessageWindow.btMenu,
+			ButtonsMessageWindow.btCancel, ButtonsMessageWindow.btNextTime
+		};
+		static readonly int[] btIndexes = new int[] { 3, 2, 4, 5, 6, 1, 1, 7, 0, 3, 3 };
+		static readonly string[] btCaptions = new string[] {
+			"OK", "Next", "Begin", "Buy", "Watch", "Rate", "Feedback", "Donate", "Menu", "Cancel", "Maybe next time"
+		};
+
+		public _message(GraphicsDevice _gd, SpriteBatch _sb, int width, Textures texCollect)
+		{
+			GD = _gd;
+			spriteBatch = _sb;
+			txCollect = texCollect;
+			tiny = txCollect.GetTexture("tiny");
+
+			Visible = false;
+			Top = 0;
+			Left = 0;
+			Width = Math.Max(width, 1);
+			Height = Math.Max((int)(GD.fontSize * 4f), 1);
+
+			resTex = new RenderTarget2D(Width, Height);
+			GD.SetRenderTarget(resTex);
+			GD.Clear(new Color(255, 255, 255, 0));
+			GD.SetSecondRenderTarget();
+
+			OnAnswer += new EventHandler(OA);
+		}
+
+		protected void OA(object sender, EventArgs e)
+		{
+
+		}
+
+		public float Opacity
+		{
+			get {
+				return _opacity;
+			}
+		}
+
+		/// <summary>
+		/// Новое содержимое окна: заголовок, текст и по кнопке на каждый флаг из buttons
+		/// </summary>
+		public void ChangeText(string title, string text, ButtonsMessageWindow buttons, int param)
+		{
+			Param = param;
+
+			lock (toRelease)
+			{
+				toRelease.AddRange(Controls);
+			}
+			Controls = new List<ctrl>();
+
+			int inner = InnerWidth();
+
+			tbTitle = new TextBoxGame(GD, spriteBatch, inner, 1, GD.Handy, txCollect);
+			tbTitle.TextAlign = textAlign.hCenter;
+			tbTitle.TextColor = Color.White;
+			tbTitle.Parent = this;
+			tbTitle.Text = Clean(title);
+
+			tbText = null;
+			string body = Clean(text);
+			if (body != "")
+			{
+				tbText = new TextBoxGame(GD, spriteBatch, inner, 1, GD.Arctica, txCollect);
+				tbText.TextAlign = textAlign.hCenter;
+				tbText.TextColor = new Color(50, 50, 50);
+				tbText.Parent = this;
+				tbText.Text = body;
+			}
+
+			for (int i = 0; i < btFlags.Length; i++)
+			{
+				if ((buttons & btFlags[i]) != 0)
+				{
+					ButtonMessage bm = new ButtonMessage(GD, spriteBatch, tiny, btIndexes[i], btCaptions[i]);
+					bm.colorButton = btIndexes[i] == 3 ? colButtonNo : colButton;
+					bm.Parent = this;
+					bm.OnClick += new EventHandler(Button_OnClick);
+				}
+			}
+
+			layoutPending = true;
+		}
+
+		static string Clean(string s)
+		{
+			if (s == null)
+				return "";
+			return s.Replace("\r", "").Trim('\n', ' ');
+		}
+
+		int Margin()
+		{
+			return Math.Max(Width / 20, 2);
+		}
+
+		int InnerWidth()
+		{
+			return Math.Max(Width - Margin() * 2, 1);
+		}
+
+		void Button_OnClick(object sender, EventArgs e)
+		{
+			lock (fadeLock)
+			{
+				// окно уже закрывается: второе нажатие не считается
+				if (fadeRegime < 0 || !Visible)
+					return;
+			}
+			OnAnswer(sender, e);
+		}
+
+		/// <summary>
+		/// Показать окно (плавное появление)
+		/// </summary>
+		public void Show()
+		{
+			lock (fadeLock)
+			{
+				fadeRegime = 1;
+				Visible = true;
+			}
+		}
+
+		/// <summary>
+		/// Закрыть окно (плавное исчезновение до 0, затем Visible = false). Можно вызывать из любого потока
+		/// </summary>
+		public void Close()
+		{
+			lock (fadeLock)
+			{
+				fadeRegime = -1;
+			}
+		}
+
+		public void Resize(int width)
+		{
+			Width = Math.Max(width, 1);
+			layoutPending = true;
+		}
+
+		static void Generate(ctwt c)
+		{
+			if (c.Text == null)
+				c.Update();
+			else
+				c.ForceUpdate();
+		}
+
+		/// <summary>
+		/// Раскладка: заголовок, текст, ряды кнопок; высота окна по содержимому; окно по центру экрана
+		/// </summary>
+		void Layout()
+		{
+			int m = Margin();
+			int inner = InnerWidth();
+			int y = m;
+			titleBand = 0;
+
+			if (tbTitle != null)
+			{
+				tbTitle.Width = inner;
+				tbTitle.Height = 1;
+				tbTitle.SetFontSizeByHeight((int)(GD.fontSize * 1.1f));
+				Generate(tbTitle);
+				tbTitle.Left = m;
+				tbTitle.Top = y;
+				y += tbTitle.Height + m;
+				titleBand = y;
+				y += m;
+			}
+			if (tbText != null)
+			{
+				tbText.Width = inner;
+				tbText.Height = 1;
+				tbText.SetFontSizeByHeight((int)(GD.fontSize * 0.9f));
+				Generate(tbText);
+				tbText.Left = m;
+				tbText.Top = y;
+				y += tbText.Height + m;
+			}
+
+			List<ButtonMessage> bts = new List<ButtonMessage>();
+			for (int i = 0; i < Controls.Count; i++)
+			{
+				ButtonMessage bm = Controls[i] as ButtonMessage;
+				if (bm != null)
+					bts.Add(bm);
+			}
+			if (bts.Count > 0)
+			{
+				int fb = (int)GD.fontSize;
+				int bh = (int)(GD.fontSize * 2f);
+				int gap = Math.Max(m / 2, 1);
+				int minW = inner / 3;
+				int pad = (int)GD.fontSize;
+
+				// ширина кнопки: самая длинная надпись с полями (не уже трети окна, не шире окна)
+				int bw = minW;
+				Paint p = new Paint();
+				p.AntiAlias = true;
+				p.SetTypeface(GD.Handy);
+				p.TextSize = fb;
+				for (int i = 0; i < bts.Count; i++)
+				{
+					bw = Math.Max(bw, (int)p.MeasureText(bts[i].Caption) + pad * 2);
+				}
+				p.Dispose();
+				bw = Math.Max(Math.Min(bw, inner), 1);
+
+				// ряды по perRow кнопок одной ширины, каждый ряд по центру
+				int perRow = Math.Max((inner + gap) / (bw + gap), 1);
+				for (int first = 0; first < bts.Count; first += perRow)
+				{
+					int k = Math.Min(perRow, bts.Count - first);
+					int x0 = m + (inner - (k * bw + (k - 1) * gap)) / 2;
+					int rowH = 0;
+					for (int j = 0; j < k; j++)
+					{
+						ButtonMessage bm = bts[first + j];
+						bm.Width = bw;
+						bm.Height = bh;
+						bm.SetFontSizeByHeight(fb);
+						Generate(bm);
+						bm.Left = x0 + j * (bw + gap);
+						bm.Top = y;
+						rowH = Math.Max(rowH, bm.Height);
+					}
+					y += rowH + gap;
+				}
+				y += m - gap;
+			}
+
+			Height = Math.Max(y, 1);
+			resTex.ChangeSize(Width, Height);
+
+			Left = GD.Width / 2 - Width / 2;
+			Top = Math.Max(GD.Height / 2 - Height / 2, 0);
+		}
+
+		void ReleaseOld()
+		{
+			lock (toRelease)
+			{
+				for (int i = 0; i < toRelease.Count; i++)
+					toRelease[i].Release();
+				toRelease.Clear();
+			}
+		}
+
+		public override void Refresh()
+		{
+			lock (fadeLock)
+			{
+				if (fadeRegime > 0)
+				{
+					_opacity = Math.Min(1f, _opacity + 0.1f);
+					if (_opacity >= 1f)
+					{
+						_opacity = 1f;
+						fadeRegime = 0;
+					}
+				}
+				else if (fadeRegime < 0)
+				{
+					_opacity = Math.Max(0f, _opacity - 0.1f);
+					if (_opacity <= 0f)
+					{
+						_opacity = 0f;
+						fadeRegime = 0;
+						Visible = false;
+					}
+				}
+			}
+
+			ReleaseOld();
+
+			if (!Visible)
+				return;
+
+			if (layoutPending)
+			{
+				layoutPending = false;
+				Layout();
+			}
+
+			GD.SetRenderTarget(resTex);
+			GD.Clear(new Color(255, 255, 255, 0));
+			spriteBatch.Begin();
+
+			int brd = Math.Max(Width / 200, 1);
+			spriteBatch.Draw(tiny, new Rectangle(0, 0, Width, Height), new Color(160, 160, 160));
+			spriteBatch.Draw(tiny, new Rectangle(brd, brd, Width - brd * 2, Height - brd * 2), new Color(250, 250, 250));
+			if (titleBand > 0)
+				spriteBatch.Draw(tiny, new Rectangle(brd, brd, Width - brd * 2, titleBand - brd), colTitle);
+
+			base.Refresh();
+
+			GD.SetSecondRenderTarget();
+		}
+
+		public override void Release()
+		{
+			ReleaseOld();
+			resTex.Release();
+			base.Release();
+		}
+	}
+
+	/// <summary>
+	/// Кнопка окна сообщения; Index - номер ответа (case в MSG_OnAnswer)
+	/// </summary>
+	public class ButtonMessage : ctwt
+	{
+		public int Index;
+		GraphicsDevice GD;
+		SpriteBatch spriteBatch;
+		Texture2D back;
+		public Color colorButton = Color.Gray;
+		/// <summary>
+		/// Надпись (Text становится ею при первом Update)
+		/// </summary>
+		public readonly string Caption;
+
+		public ButtonMessage(GraphicsDevice _gd, SpriteBatch _sb, Texture2D _back, int index, string caption) : base(_gd)
+		{
+			GD = _gd;
+			spriteBatch = _sb;
+			back = _back;
+			Index = index;
+			Caption = caption;
+			Text = caption;
+			_font = GD.Handy;
+			TextColor = Color.White;
+			TextAlign = textAlign.hCenter;
+		}
+
+		/// <summary>
+		/// Нажатие программно: то же, что и тап по кнопке
+		/// </summary>
+		public void ProgramClick()
+		{
+			onClick(EventArgs.Empty);
+		}
+
+		public override void Refresh()
+		{
+			if (!Visible)
+				return;
+			if (Scale < 1.0f && DaU == 0)
+			{
+				Scale += 0.06f;
+				if (Scale > 0.95f)
+					Scale = 1.0f;
+			}
+			float cx = _drawRect.Left + _drawRect.Width / 2f;
+			float cy = _drawRect.Top + _drawRect.Height / 2f;
+			spriteBatch.Draw(back, new Rectangle(cx, cy, _drawRect.Width * Scale, _drawRect.Height * Scale), null, colorButton, 0f, back.p11);
+			if (!string.IsNullOrEmpty(Text))
+			{
+				spriteBatch.Draw(tText, new Rectangle(cx, cy, tText.Width * Scale, tText.Height * Scale), null, Color.White, 0f, tText.p11);
+			}
+			base.Refresh();
+		}
+	}
+}
