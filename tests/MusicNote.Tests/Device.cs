@@ -1,0 +1,106 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using MusicNote;
+using VALRABEX;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace MusicNote.Tests
+{
+	// Starts the game through MainActivity on the stand-in phone and drives it as a player does.
+	public sealed class Device : IDisposable
+	{
+		static readonly Out output = new Out();
+
+		public readonly MainActivity Activity;
+		public readonly string Home;
+		readonly int printedBefore;
+
+		public Device(string home = null)
+		{
+			Home = home ?? Directory.CreateTempSubdirectory("musicnote").FullName;
+			Environment.SetEnvironmentVariable("HOME", Home);
+			if (Console.Out != output)
+				Console.SetOut(output);
+			printedBefore = output.Length;
+			Activity = Phone.Start(720, 1280);
+			WaitUntil(() => Game != null && State == GameStates.MainMenu && Idle, 20000);
+		}
+
+		public global::MusicNote.MusicNote Game { get { return Activity.game; } }
+		public GameStates State { get { return Get<GameStates>(Game, "gameState"); } }
+		public bool Idle { get { return !Game.Blocked && Get<GameStates>(Game, "lastStateTurning") == GameStates.None; } }
+		public Core.DataBaseGM Db { get { return Get<Core.DataBaseGM>(Game, "dbGM"); } }
+		public _message Msg { get { return Get<_message>(Game, "MSG"); } }
+		public string MsgTitle { get { return Get<TextBoxGame>(Msg, "tbTitle").Text; } }
+
+		// what the stand-in phone printed since this app started
+		public string Printed { get { return output.Since(printedBefore); } }
+
+		public static T Get<T>(object o, string field)
+		{
+			return (T)o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
+		}
+
+		public void Do(string command)
+		{
+			Phone.Command(Activity, command);
+		}
+
+		public void Tap(ctrl c)
+		{
+			VALRABEX.Graphics.Rectangle r = c.DrawingRect;
+			Do("tap " + (r.Left + r.Width / 2) + " " + (r.Top + r.Height / 2));
+		}
+
+		public void WaitUntil(Func<bool> done, int ms = 10000)
+		{
+			DateTime end = DateTime.Now.AddMilliseconds(ms);
+			while (!done())
+			{
+				Assert.True(DateTime.Now < end, "timed out waiting");
+				Activity.gv.WaitFrames(1);
+			}
+		}
+
+		// waits for the message window to be fully shown, with this title
+		public void WaitMessage(string title)
+		{
+			WaitUntil(() => Msg.Visible && Msg.Opacity == 1 && MsgTitle == title);
+		}
+
+		public void Press(string caption)
+		{
+			foreach (ctrl c in Msg.Controls)
+			{
+				ButtonMessage b = c as ButtonMessage;
+				if (b != null && b.Text == caption)
+				{
+					Tap(b);
+					return;
+				}
+			}
+			Assert.Fail("no button " + caption);
+		}
+
+		public void Dispose()
+		{
+			Activity.gv.Dispose();
+		}
+
+		sealed class Out : TextWriter
+		{
+			readonly StringBuilder sb = new StringBuilder();
+			readonly TextWriter real = Console.Out;
+			public override Encoding Encoding { get { return Encoding.UTF8; } }
+			public int Length { get { lock (sb) return sb.Length; } }
+			public string Since(int at) { lock (sb) return sb.ToString(at, sb.Length - at); }
+			public override void Write(char value) { lock (sb) sb.Append(value); real.Write(value); }
+			public override void Write(string value) { lock (sb) sb.Append(value); real.Write(value); }
+		}
+	}
+}

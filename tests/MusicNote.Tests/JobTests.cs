@@ -1,0 +1,27 @@
+using System;
+using System.Threading;
+using VALRABEX;
+using Xunit;
+
+namespace MusicNote.Tests
+{
+	// One test a job, each through MainActivity on the stand-in phone, tapping where the game draws its controls.
+	public class JobTests
+	{
+		[Fact]
+		public void Start_ShowsTheMainMenuWithMenuMusic()
+		{
+			using (Device d = new Device())
+			{
+				TextBoxGame title = Device.Get<TextBoxGame>(d.Game, "tbTitle");
+				TextBoxGame scores = Device.Get<TextBoxGame>(d.Game, "tbScores");
+				Assert.Equal("Menu", title.Text);
+				Assert.Equal("Scores: 500", scores.Text);
+				MainMenu menu = Device.Get<MainMenu>(d.Game, "mMenu");
+				string[] buttons = { "Play by levels", "Play by Categories", "More", "Other Games" };
+				d.WaitUntil(() => string.Join("|", menu.Controls.ConvertAll(c => ((ButtonCategory)c).Text)) == string.Join("|", buttons));
+				Assert.Contains("MediaPlayer start " + d.Home + "/Documents/dat/tmp1.mid", d.Printed);
+			}
+		}
+	}
+}
