@@ -15,8 +15,7 @@ namespace MusicNote.Tests
 			{
 				TextBoxGame title = Device.Get<TextBoxGame>(d.Game, "tbTitle");
 				TextBoxGame scores = Device.Get<TextBoxGame>(d.Game, "tbScores");
-				Assert.Equal("Menu", title.Text);
-				Assert.Equal("Scores: 500", scores.Text);
+				d.WaitUntil(() => title.Text == "Menu" && scores.Text == "Scores: 500");
 				MainMenu menu = Device.Get<MainMenu>(d.Game, "mMenu");
 				string[] buttons = { "Play by levels", "Play by Categories", "More", "Other Games" };
 				d.WaitUntil(() => string.Join("|", menu.Controls.ConvertAll(c => ((ButtonCategory)c).Text)) == string.Join("|", buttons));
