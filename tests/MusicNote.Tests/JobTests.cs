@@ -6,7 +6,7 @@ using Xunit;
 namespace MusicNote.Tests
 {
 	// One test a job, each through MainActivity on the stand-in phone, tapping where the game draws its controls.
-	public class JobTests
+	public partial class JobTests
 	{
 		[Fact]
 		public void Start_ShowsTheMainMenuWithMenuMusic()
