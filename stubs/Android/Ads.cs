@@ -21,10 +21,6 @@ namespace Android.Gms.Ads
 		{
 		}
 
-		public virtual void OnAdOpened()
-		{
-		}
-
 		public virtual void OnAdLeftApplication()
 		{
 		}
@@ -54,11 +50,6 @@ namespace Android.Gms.Ads
 		}
 	}
 
-	public class AdSize
-	{
-		public static readonly AdSize SmartBanner = new AdSize();
-	}
-
 	public class AdView : View
 	{
 		public AdView(Context context) : base(context)
@@ -66,7 +57,6 @@ namespace Android.Gms.Ads
 		}
 
 		public string AdUnitId { get; set; }
-		public AdSize AdSize { get; set; }
 		public AdListener AdListener { get; set; }
 
 		public void LoadAd(AdRequest request)
@@ -83,11 +73,6 @@ namespace Android.Gms.Ads
 
 		public string AdUnitId { get; set; }
 		public AdListener AdListener { get; set; }
-
-		public bool IsLoaded
-		{
-			get { return false; }
-		}
 
 		public void LoadAd(AdRequest request)
 		{

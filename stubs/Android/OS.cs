@@ -60,8 +60,6 @@ namespace Android.Util
 		public int WidthPixels { get; set; } = 720;
 		public int HeightPixels { get; set; } = 1280;
 		public float Xdpi { get; set; } = 320;
-		public float Ydpi { get; set; } = 320;
-		public float Density { get; set; } = 2;
 	}
 
 	// Logcat: goes to the trace listeners, which print nothing unless one is added.
