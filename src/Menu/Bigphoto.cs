@@ -11,20 +11,13 @@ namespace MusicNote
 	/// Большое фото исполнителя поверх экрана. Show/Close только меняют поля (вызываются из обработчиков касаний),
 	/// рисует Refresh() в потоке GL. Тап по фото - OnClick
 	/// </summary>
-	public class _Bigphoto : ctrl
+	public class _Bigphoto : FadeWindow
 	{
 		GraphicsDevice GD;
 		SpriteBatch spriteBatch;
 		Texture2D tiny;
 		Texture2D photo;
 		public RenderTarget2D resTex;
-
-		volatile float _opacity = 0f;
-		/// <summary>
-		/// 1 - появление, -1 - исчезновение, 0 - нет
-		/// </summary>
-		int fadeRegime = 0;
-		readonly object fadeLock = new object();
 
 		public _Bigphoto(GraphicsDevice _gd, SpriteBatch _sb, Textures texCollect)
 		{
@@ -45,13 +38,6 @@ namespace MusicNote
 			GD.SetSecondRenderTarget();
 		}
 
-		public float Opacity
-		{
-			get {
-				return _opacity;
-			}
-		}
-
 		/// <summary>
 		/// Показать фото (рисуется следующим Refresh)
 		/// </summary>
@@ -59,51 +45,14 @@ namespace MusicNote
 		{
 			if (_photo == null)
 				return;
-			lock (fadeLock)
-			{
-				photo = _photo;
-				fadeRegime = 1;
-				Visible = true;
-			}
-		}
-
-		/// <summary>
-		/// Закрыть (плавное исчезновение до 0, затем Visible = false)
-		/// </summary>
-		public void Close()
-		{
-			lock (fadeLock)
-			{
-				fadeRegime = -1;
-			}
+			photo = _photo;
+			FadeIn();
 		}
 
 		public override void Refresh()
 		{
-			Texture2D ph;
-			lock (fadeLock)
-			{
-				if (fadeRegime > 0)
-				{
-					_opacity = Math.Min(1f, _opacity + 0.1f);
-					if (_opacity >= 1f)
-					{
-						_opacity = 1f;
-						fadeRegime = 0;
-					}
-				}
-				else if (fadeRegime < 0)
-				{
-					_opacity = Math.Max(0f, _opacity - 0.1f);
-					if (_opacity <= 0f)
-					{
-						_opacity = 0f;
-						fadeRegime = 0;
-						Visible = false;
-					}
-				}
-				ph = photo;
-			}
+			Fade();
+			Texture2D ph = photo;
 
 			if (!Visible || ph == null)
 				return;

@@ -12,7 +12,7 @@ namespace MusicNote
 	/// Окно сообщения: заголовок, текст и кнопки ответа.
 	/// Рисуется в resTex в Refresh() (поток GL); Show/Close только меняют поля, их можно вызывать из любого потока.
 	/// </summary>
-	public class _message : ctrl
+	public class _message : FadeWindow
 	{
 		GraphicsDevice GD;
 		SpriteBatch spriteBatch;
@@ -30,12 +30,6 @@ namespace MusicNote
 		/// </summary>
 		public event EventHandler OnAnswer;
 
-		volatile float _opacity = 0f;
-		/// <summary>
-		/// 1 - появление, -1 - исчезновение, 0 - нет
-		/// </summary>
-		int fadeRegime = 0;
-		readonly object fadeLock = new object();
 
 		TextBoxGame tbTitle;
 		TextBoxGame tbText;
@@ -88,13 +82,6 @@ namespace MusicNote
 		protected void OA(object sender, EventArgs e)
 		{
 
-		}
-
-		public float Opacity
-		{
-			get {
-				return _opacity;
-			}
 		}
 
 		/// <summary>
@@ -176,22 +163,7 @@ namespace MusicNote
 		/// </summary>
 		public void Show()
 		{
-			lock (fadeLock)
-			{
-				fadeRegime = 1;
-				Visible = true;
-			}
-		}
-
-		/// <summary>
-		/// Закрыть окно (плавное исчезновение до 0, затем Visible = false). Можно вызывать из любого потока
-		/// </summary>
-		public void Close()
-		{
-			lock (fadeLock)
-			{
-				fadeRegime = -1;
-			}
+			FadeIn();
 		}
 
 		public void Resize(int width)
@@ -311,28 +283,7 @@ namespace MusicNote
 
 		public override void Refresh()
 		{
-			lock (fadeLock)
-			{
-				if (fadeRegime > 0)
-				{
-					_opacity = Math.Min(1f, _opacity + 0.1f);
-					if (_opacity >= 1f)
-					{
-						_opacity = 1f;
-						fadeRegime = 0;
-					}
-				}
-				else if (fadeRegime < 0)
-				{
-					_opacity = Math.Max(0f, _opacity - 0.1f);
-					if (_opacity <= 0f)
-					{
-						_opacity = 0f;
-						fadeRegime = 0;
-						Visible = false;
-					}
-				}
-			}
+			Fade();
 
 			ReleaseOld();
 
