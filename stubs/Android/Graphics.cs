@@ -47,17 +47,9 @@ namespace Android.Graphics
 		}
 	}
 
+	// the game only passes null (the whole bitmap)
 	public class Rect
 	{
-		public int Left, Top, Right, Bottom;
-
-		public Rect(int left, int top, int right, int bottom)
-		{
-			Left = left;
-			Top = top;
-			Right = right;
-			Bottom = bottom;
-		}
 	}
 
 	public class RectF
@@ -267,7 +259,7 @@ namespace Android.Graphics
 
 		public void DrawBitmap(Bitmap bitmap, Rect src, RectF dst, Paint paint)
 		{
-			var source = src == null ? SKRect.Create(bitmap.Width, bitmap.Height) : new SKRect(src.Left, src.Top, src.Right, src.Bottom);
+			var source = SKRect.Create(bitmap.Width, bitmap.Height);
 			using (var image = SKImage.FromBitmap(bitmap.SKBitmap))
 				canvas.DrawImage(image, source, new SKRect(dst.Left, dst.Top, dst.Right, dst.Bottom), new SKSamplingOptions(SKFilterMode.Linear), paint == null ? null : paint.SKPaint);
 		}
