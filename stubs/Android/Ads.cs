@@ -1,5 +1,5 @@
 // Stand-in for Android.Gms.Ads (AdView, InterstitialAd, AdRequest, AdListener): a phone with no network; each load is
-// printed and fails about 300 ms later, on another thread, with a network error.
+// printed and fails about 2 s later, on another thread, with a network error.
 using System;
 using System.Threading;
 using Android.Content;
@@ -43,7 +43,7 @@ namespace Android.Gms.Ads
 			Console.WriteLine("ad load " + adUnitId);
 			new Thread(() =>
 			{
-				Thread.Sleep(300);
+				Thread.Sleep(2000);
 				if (listener != null)
 					listener.OnAdFailedToLoad(ErrorCodeNetworkError);
 			}) { IsBackground = true }.Start();
