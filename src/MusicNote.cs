@@ -1669,7 +1669,7 @@ namespace MusicNote
 					if (lg.WorkState == WorkStates.unStarted)
 						lg.Start();
 					// ОКОНЧАНИЕ ЛОГОТИПА
-					if (lg.WorkState == WorkStates.Done && dbGM.LoadingDone && IterLoading > 19)
+					if (lg.WorkState == WorkStates.Done && dbGM.LoadingDone && IterLoading > 19 && mCats.InitDone)
 					{
 						ChangeScoreText();
 						tbTitle.Height = GD.Height / 30;

@@ -57,7 +57,7 @@ namespace MusicNote.Tests
 			Do("tap " + (r.Left + r.Width / 2) + " " + (r.Top + r.Height / 2));
 		}
 
-		public void WaitUntil(Func<bool> done, int ms = 10000)
+		public void WaitUntil(Func<bool> done, int ms = 60000)
 		{
 			DateTime end = DateTime.Now.AddMilliseconds(ms);
 			while (!done())
