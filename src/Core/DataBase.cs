@@ -403,7 +403,7 @@ namespace Core
 				lev.LastSong = sharedPref.GetInt ("llastS" + i.ToString (), -1);
 				lev.Lifes = sharedPref.GetInt ("lLifes" + i.ToString (), 2);
 				lev.LocalScores = sharedPref.GetInt ("lLS" + i.ToString (), 0);
-				lev.mLocalScores = sharedPref.GetFloat ("lmLS" + i.ToString (), 1f);
+				lev.mLocalScores = sharedPref.GetFloat ("lmLS" + i.ToString (), 0f);
 				if (lev.mLocalScores == 0)
 					lev.mLocalScores = 2f;
 				Levels [i] = lev;

@@ -28,12 +28,15 @@ namespace MusicNote.Tests
 				Console.SetOut(output);
 			printedBefore = output.Length;
 			Activity = Phone.Start(720, 1280);
-			WaitUntil(() => Game != null && State == GameStates.MainMenu && Idle, 20000);
+			// the lists are built one button a frame after the main menu shows (a few frames on a phone)
+			WaitUntil(() => Game != null && State == GameStates.MainMenu && Idle
+				&& Get<MenuCategories>(Game, "mCats").InitDone && Get<MenuLevels>(Game, "mLevs").InitDone);
 		}
 
 		public global::MusicNote.MusicNote Game { get { return Activity.game; } }
 		public GameStates State { get { return Get<GameStates>(Game, "gameState"); } }
-		public bool Idle { get { return !Game.Blocked && Get<GameStates>(Game, "lastStateTurning") == GameStates.None; } }
+		// no page turning, and the back key's own thread done (it ignores a back key until then)
+		public bool Idle { get { return !Game.Blocked && Get<GameStates>(Game, "lastStateTurning") == GameStates.None && !Get<bool>(Game, "Backing"); } }
 		public Core.DataBaseGM Db { get { return Get<Core.DataBaseGM>(Game, "dbGM"); } }
 		public _message Msg { get { return Get<_message>(Game, "MSG"); } }
 		public string MsgTitle { get { return Get<TextBoxGame>(Msg, "tbTitle").Text; } }
@@ -54,7 +57,16 @@ namespace MusicNote.Tests
 		public void Tap(ctrl c)
 		{
 			VALRABEX.Graphics.Rectangle r = c.DrawingRect;
-			Do("tap " + (r.Left + r.Width / 2) + " " + (r.Top + r.Height / 2));
+			TapAt(r.Left + r.Width / 2, r.Top + r.Height / 2);
+		}
+
+		public void TapAt(int x, int y)
+		{
+			// the game ignores a touch within 200 ms of the last click (a player is never that quick),
+			// and a touch must find the screen as the frame being drawn leaves it (e.g. a closing message gone)
+			WaitUntil(() => (DateTime.Now - Get<DateTime>(Game, "dtOnTapUp")).TotalMilliseconds > 250);
+			Activity.gv.WaitFrames(1);
+			Do("tap " + x + " " + y);
 		}
 
 		public void WaitUntil(Func<bool> done, int ms = 60000)
