@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Threading;
@@ -28,9 +29,7 @@ namespace MusicNote.Tests
 				Console.SetOut(output);
 			printedBefore = output.Length;
 			Activity = Phone.Start(720, 1280);
-			// the lists are built one button a frame after the main menu shows (a few frames on a phone)
-			WaitUntil(() => Game != null && State == GameStates.MainMenu && Idle
-				&& Get<MenuCategories>(Game, "mCats").InitDone && Get<MenuLevels>(Game, "mLevs").InitDone);
+			WaitUntil(() => Game != null && State == GameStates.MainMenu && Idle);
 		}
 
 		public global::MusicNote.MusicNote Game { get { return Activity.game; } }
@@ -40,6 +39,20 @@ namespace MusicNote.Tests
 		public Core.DataBaseGM Db { get { return Get<Core.DataBaseGM>(Game, "dbGM"); } }
 		public _message Msg { get { return Get<_message>(Game, "MSG"); } }
 		public string MsgTitle { get { return Get<TextBoxGame>(Msg, "tbTitle").Text; } }
+
+		public string MsgText { get { return Get<TextBoxGame>(Msg, "tbText").Text; } }
+		public string Scores { get { return Get<TextBoxGame>(Game, "tbScores").Text; } }
+		// the message window and the shade behind it (which takes taps) are gone
+		public bool MessageGone { get { return !Msg.Visible && !Get<Page>(Game, "pageBack").Visible; } }
+		// the tune plays and its four answers are shown and take taps
+		public bool TuneReady
+		{
+			get
+			{
+				return State == GameStates.Game && Idle && MessageGone && Get<int>(Game, "NEWLEVELING") == 0
+					&& Get<GameLevel>(Game, "ButtonsAnswerSimpleGame").Opacity == 1;
+			}
+		}
 
 		// what the stand-in phone printed since this app started
 		public string Printed { get { return output.Since(printedBefore); } }
@@ -67,6 +80,29 @@ namespace MusicNote.Tests
 			WaitUntil(() => (DateTime.Now - Get<DateTime>(Game, "dtOnTapUp")).TotalMilliseconds > 250);
 			Activity.gv.WaitFrames(1);
 			Do("tap " + x + " " + y);
+		}
+
+		public ButtonCategory MenuButton(string text)
+		{
+			MainMenu menu = Get<MainMenu>(Game, "mMenu");
+			WaitUntil(() => menu.Controls.Exists(c => ((ButtonCategory)c).Text == text));
+			return (ButtonCategory)menu.Controls.Find(c => ((ButtonCategory)c).Text == text);
+		}
+
+		// waits for the message with this title, presses one of its buttons and waits until it is gone
+		public void Answer(string title, string caption)
+		{
+			WaitMessage(title);
+			Press(caption);
+			WaitUntil(() => MessageGone);
+		}
+
+		// entry n of a pack as the app ships it: offset of the data, count, then offset and length of each file
+		public static byte[] PackEntry(string pack, int n)
+		{
+			byte[] all = File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "Assets", pack));
+			int data = BitConverter.ToInt32(all, 0);
+			return all.Skip(data + BitConverter.ToInt32(all, 8 + n * 8)).Take(BitConverter.ToInt32(all, 12 + n * 8)).ToArray();
 		}
 
 		public void WaitUntil(Func<bool> done, int ms = 60000)

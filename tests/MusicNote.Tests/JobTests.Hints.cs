@@ -15,33 +15,20 @@ namespace MusicNote.Tests
 			bool helpList = !d.Db.hlp_Slot, helpSlot = !d.Db.hlp_Game5, firstVisit = d.Db.Levels[slot].RightAnswers == 0;
 			d.Tap(Device.Get<MainMenu>(d.Game, "mMenu").Controls[0]);
 			if (helpList)
-				Answer(d, "Reference", "OK");
+				d.Answer("Reference", "OK");
 			d.WaitUntil(() => d.State == GameStates.MenuSlots && d.Idle);
 			d.Tap(Device.Get<MenuCategories>(d.Game, "mCats").Controls.Find(c => ((ButtonCategory)c).Index == -slot - 1));
 			if (firstVisit)
-				Answer(d, d.Db.Levels[slot].name, "Begin");
+				d.Answer(d.Db.Levels[slot].name, "Begin");
 			if (helpSlot)
-				Answer(d, "Reference", "OK");
-			d.WaitUntil(() => TuneReady(d));
-		}
-
-		static bool TuneReady(Device d)
-		{
-			return d.State == GameStates.Game && d.Idle && !d.Msg.Visible && Device.Get<int>(d.Game, "NEWLEVELING") == 0
-				&& Device.Get<GameLevel>(d.Game, "ButtonsAnswerSimpleGame").Opacity == 1;
-		}
-
-		static void Answer(Device d, string title, string button)
-		{
-			d.WaitMessage(title);
-			d.Press(button);
-			d.WaitUntil(() => !d.Msg.Visible);
+				d.Answer("Reference", "OK");
+			d.WaitUntil(() => d.TuneReady);
 		}
 
 		static void UseHint(Device d, string hint, string title)
 		{
 			d.Tap(Device.Get<ButtonHint>(d.Game, hint));
-			Answer(d, title, "Buy");
+			d.Answer(title, "Buy");
 		}
 
 		static void AnswerRight(Device d)
@@ -49,26 +36,9 @@ namespace MusicNote.Tests
 			d.Tap(Device.Get<GameLevel>(d.Game, "ButtonsAnswerSimpleGame").Controls.Find(c => ((ButtonAnswer)c).right));
 		}
 
-		static string MsgText(Device d)
-		{
-			return Device.Get<TextBoxGame>(d.Msg, "tbText").Text;
-		}
-
-		static string ScoresText(Device d)
-		{
-			return Device.Get<TextBoxGame>(d.Game, "tbScores").Text;
-		}
-
 		static string[] Started(Device d)
 		{
 			return d.Printed.Split('\n').Where(l => l.StartsWith("MediaPlayer start ")).Select(l => l.Substring(18).Trim()).ToArray();
-		}
-
-		// the song's MIDI as ms.dat packs it: offset of the data, count, then offset and length of each file
-		static byte[] PackedSong(int song)
-		{
-			byte[] pack = File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "Assets", "ms.dat"));
-			return pack.Skip(BitConverter.ToInt32(pack, 0) + BitConverter.ToInt32(pack, 8 + song * 8)).Take(BitConverter.ToInt32(pack, 12 + song * 8)).ToArray();
 		}
 
 		[Fact]
@@ -84,17 +54,17 @@ namespace MusicNote.Tests
 				BeginSlot(d, 0);
 				d.Tap(Device.Get<ButtonHint>(d.Game, "_50x50"));
 				d.WaitMessage("50/50");
-				Assert.StartsWith("Do you want to use the hint for 50", MsgText(d));
-				Answer(d, "50/50", "Cancel");
-				Assert.Equal("Scores: 700", ScoresText(d));
+				Assert.StartsWith("Do you want to use the hint for 50", d.MsgText);
+				d.Answer("50/50", "Cancel");
+				Assert.Equal("Scores: 700", d.Scores);
 
 				UseHint(d, "_50x50", "50/50");
-				Assert.Equal("Scores: 650", ScoresText(d));
+				Assert.Equal("Scores: 650", d.Scores);
 				ButtonAnswer[] answers = Device.Get<GameLevel>(d.Game, "ButtonsAnswerSimpleGame").Controls.Cast<ButtonAnswer>().ToArray();
 				Assert.Equal(new[] { false, false }, answers.Where(a => !a.Enable).Select(a => a.right));
 
 				UseHint(d, "_photo", "Show photo");
-				Assert.Equal("Scores: 550", ScoresText(d));
+				Assert.Equal("Scores: 550", d.Scores);
 				d.WaitUntil(() => d.Game.PC.ScalePhoto == 1);
 				d.Tap(d.Game.PC);
 				_Bigphoto big = Device.Get<_Bigphoto>(d.Game, "BigPhoto");
@@ -105,9 +75,9 @@ namespace MusicNote.Tests
 
 				int question = Device.Get<_level>(d.Game, "CurLevel").Question, tunes = Started(d).Length;
 				UseHint(d, "_skip", "Skip the melody");
-				d.WaitUntil(() => TuneReady(d) && Device.Get<_level>(d.Game, "CurLevel").Question != question);
-				Assert.Equal("Scores: 50", ScoresText(d));
-				Assert.Equal(PackedSong(Device.Get<_level>(d.Game, "CurLevel").Question), File.ReadAllBytes(Started(d)[tunes]));
+				d.WaitUntil(() => d.TuneReady && Device.Get<_level>(d.Game, "CurLevel").Question != question);
+				Assert.Equal("Scores: 50", d.Scores);
+				Assert.Equal(Device.PackEntry("ms.dat", Device.Get<_level>(d.Game, "CurLevel").Question), File.ReadAllBytes(Started(d)[tunes]));
 				// 50 pays for none of them now (70, 140, 700)
 				Assert.All(new[] { "_50x50", "_photo", "_skip" }, h => Assert.False(Device.Get<ButtonHint>(d.Game, h).Enable));
 			}
@@ -126,7 +96,7 @@ namespace MusicNote.Tests
 				Assert.True(d.State == GameStates.Game && d.Msg.Visible);
 				d.TapAt(360, 1200);
 				d.WaitUntil(() => !d.Msg.Visible);
-				Assert.Equal("Scores: 500", ScoresText(d));
+				Assert.Equal("Scores: 500", d.Scores);
 
 				UseHint(d, "_50x50", "50/50");
 				int tunes = Started(d).Length;
@@ -134,7 +104,7 @@ namespace MusicNote.Tests
 				d.WaitUntil(() => d.State == GameStates.MenuSlots && d.Idle);
 				Assert.Equal(tunes + 1, Started(d).Length);
 				byte[] playing = File.ReadAllBytes(Started(d)[tunes]);
-				Assert.Contains(d.Db.Categories.Last().Songs, s => PackedSong(s).SequenceEqual(playing));
+				Assert.Contains(d.Db.Categories.Last().Songs, s => Device.PackEntry("ms.dat", s).SequenceEqual(playing));
 				Assert.Equal(450, DataRulesTests.SavedGame(d.Home).Scores);
 
 				d.Do("back");
@@ -154,13 +124,13 @@ namespace MusicNote.Tests
 				home = d.Home;
 				BeginSlot(d, 0);
 				AnswerRight(d);
-				d.WaitUntil(() => TuneReady(d));
+				d.WaitUntil(() => d.TuneReady);
 				d.Do("back");
 				d.WaitUntil(() => d.State == GameStates.MenuSlots && d.Idle);
 			}
 			using (Device d = new Device(home))
 			{
-				d.WaitUntil(() => ScoresText(d) == "Scores: 510");
+				d.WaitUntil(() => d.Scores == "Scores: 510");
 				d.Tap(Device.Get<MainMenu>(d.Game, "mMenu").Controls[0]);
 				d.WaitUntil(() => d.State == GameStates.MenuSlots && d.Idle);
 				ButtonCategory first = (ButtonCategory)Device.Get<MenuCategories>(d.Game, "mCats").Controls.Find(c => ((ButtonCategory)c).Index == -1);
@@ -187,9 +157,9 @@ namespace MusicNote.Tests
 				BeginSlot(d, 3);
 				AnswerRight(d);
 				d.WaitMessage("Congratulations!");
-				Assert.Equal("New levels are available to you", MsgText(d));
-				Answer(d, "Congratulations!", "OK");
-				d.WaitUntil(() => TuneReady(d));
+				Assert.Equal("New levels are available to you", d.MsgText);
+				d.Answer("Congratulations!", "OK");
+				d.WaitUntil(() => d.TuneReady);
 				d.Do("back");
 				d.WaitUntil(() => d.State == GameStates.MenuSlots && d.Idle);
 				MenuCategories list = Device.Get<MenuCategories>(d.Game, "mCats");

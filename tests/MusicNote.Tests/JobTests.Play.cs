@@ -25,14 +25,14 @@ namespace MusicNote.Tests
 		{
 			using (Device d = new Device())
 			{
-				d.Tap(Playing.MenuButton(d, "Play by Categories"));
+				d.Tap(d.MenuButton("Play by Categories"));
 				d.WaitUntil(() => d.State == GameStates.MenuCat && d.Idle);
 				Assert.Equal(new[] { "Guitars and Strings+", "Beats and Bass+", "Late Night-", "Sunday Morning-" }, Playing.Listed(d));
 				d.Tap(Playing.ListButton(d, "Late Night"));
 				d.WaitMessage("Attention");
-				Assert.Equal("You need to reach the 2nd level or watch the video", Playing.MsgText(d));
+				Assert.Equal("You need to reach the 2nd level or watch the video", d.MsgText);
 				Assert.Equal(new[] { "Watch", "Cancel" }, Playing.MsgButtons(d));
-				Playing.Answer(d, "Cancel");
+				d.Answer("Attention", "Cancel");
 				Assert.Equal(GameStates.MenuCat, d.State);
 			}
 		}
@@ -46,33 +46,33 @@ namespace MusicNote.Tests
 				d.Tap(Playing.ListButton(d, "First Steps"));
 				d.WaitMessage("First Steps");
 				Assert.Equal(new[] { "Begin", "Cancel" }, Playing.MsgButtons(d));
-				Playing.Answer(d, "Begin");
+				d.Answer("First Steps", "Begin");
 				d.WaitMessage("Reference");
-				Assert.Equal("To complete the slot, you need to guess 5 tunes", Playing.MsgText(d));
-				Playing.Answer(d, "OK");
+				Assert.Equal("To complete the slot, you need to guess 5 tunes", d.MsgText);
+				d.Answer("Reference", "OK");
 
 				int[] scores = { 510, 520, 550 };
 				for (int i = 0; i < 3; i++)
 				{
 					Playing.Tune(d, true);
 					Assert.Equal(i + 1, Playing.Game(d).RightAnswersInSlot);
-					d.WaitUntil(() => Playing.Scores(d) == "Scores: " + scores[i]);
+					d.WaitUntil(() => d.Scores == "Scores: " + scores[i]);
 				}
 				Playing.Tune(d, false);
 				Assert.Equal(1, Playing.Game(d).Lifes);
 				Assert.Equal(3, Playing.Game(d).RightAnswersInSlot);
 				d.WaitMessage("Reference");
-				Assert.Equal("You are mistaken. In each slot you have 1 right to an error", Playing.MsgText(d));
-				Playing.Answer(d, "OK");
+				Assert.Equal("You are mistaken. In each slot you have 1 right to an error", d.MsgText);
+				d.Answer("Reference", "OK");
 				Playing.Tune(d, true);
 				Playing.Tune(d, true);
 				d.WaitMessage("Slot is complete!");
-				Assert.Equal("Scores: +70\nWithout hints: x2 \nTotal: +140", Playing.MsgText(d));
+				Assert.Equal("Scores: +70\nWithout hints: x2 \nTotal: +140", d.MsgText);
 				Assert.Equal(new[] { "Next", "Menu" }, Playing.MsgButtons(d));
 				Assert.Equal(640, d.Db.Scores);
 
 				// Next: the following slot; one tune right, then both lives lost
-				Playing.Answer(d, "Next");
+				d.Answer("Slot is complete!", "Next");
 				Playing.Tune(d, true);
 				Assert.Equal("Radio Hits", Playing.Game(d).CurCategory.name);
 				Playing.Tune(d, false);
@@ -90,12 +90,12 @@ namespace MusicNote.Tests
 		{
 			using (Device d = new Device())
 			{
-				d.Tap(Playing.MenuButton(d, "Play by Categories"));
+				d.Tap(d.MenuButton("Play by Categories"));
 				d.WaitUntil(() => d.State == GameStates.MenuCat && d.Idle);
 				d.Tap(Playing.ListButton(d, "Guitars and Strings"));
 				d.WaitMessage("Reference");
-				Assert.Equal("To complete the category, you need to guess 20 tunes", Playing.MsgText(d));
-				Playing.Answer(d, "OK");
+				Assert.Equal("To complete the category, you need to guess 20 tunes", d.MsgText);
+				d.Answer("Reference", "OK");
 				for (int i = 1; i <= 20; i++)
 				{
 					Playing.Tune(d, true);
@@ -103,35 +103,28 @@ namespace MusicNote.Tests
 					if (i == 5)
 					{
 						d.WaitMessage("Reference");
-						Assert.Equal("You named 5 tunes in a row. You are given a free hint", Playing.MsgText(d));
-						Playing.Answer(d, "OK");
+						Assert.Equal("You named 5 tunes in a row. You are given a free hint", d.MsgText);
+						d.Answer("Reference", "OK");
 					}
 				}
 				d.WaitMessage("Category completed!");
-				Assert.Equal("Scores: +280\nWithout hints: x2 \nTotal: +560", Playing.MsgText(d));
+				Assert.Equal("Scores: +280\nWithout hints: x2 \nTotal: +560", d.MsgText);
 				Assert.Equal(new[] { "Next", "Menu" }, Playing.MsgButtons(d));
-				Playing.Answer(d, "Menu");
+				d.Answer("Category completed!", "Menu");
 				d.WaitUntil(() => d.State == GameStates.MenuCat && d.Idle);
-				Assert.Equal("Scores: 1060", Playing.Scores(d));
+				Assert.Equal("Scores: 1060", d.Scores);
 			}
 		}
 
 		static class Playing
 		{
-			public static ButtonCategory MenuButton(Device d, string text)
-			{
-				MainMenu menu = Device.Get<MainMenu>(d.Game, "mMenu");
-				d.WaitUntil(() => menu.Controls.Cast<ButtonCategory>().Any(b => b.Text == text));
-				return menu.Controls.Cast<ButtonCategory>().Single(b => b.Text == text);
-			}
-
 			// "Play by levels", then OK on the help shown on the first visit
 			public static void OpenSlots(Device d)
 			{
-				d.Tap(MenuButton(d, "Play by levels"));
+				d.Tap(d.MenuButton("Play by levels"));
 				d.WaitMessage("Reference");
-				Assert.Equal("There are 4 thematic slots in each level. Start the first one.", MsgText(d));
-				Answer(d, "OK");
+				Assert.Equal("There are 4 thematic slots in each level. Start the first one.", d.MsgText);
+				d.Answer("Reference", "OK");
 			}
 
 			public static ButtonCategory ListButton(Device d, string text)
@@ -145,21 +138,9 @@ namespace MusicNote.Tests
 				return Device.Get<MenuCategories>(d.Game, "mCats").Controls.Cast<ButtonCategory>().Where(b => b.Visible).Select(b => b.Text + (b.Enable ? "+" : "-")).ToArray();
 			}
 
-			public static string MsgText(Device d)
-			{
-				return Device.Get<TextBoxGame>(d.Msg, "tbText").Text;
-			}
-
 			public static string[] MsgButtons(Device d)
 			{
 				return d.Msg.Controls.OfType<ButtonMessage>().Select(b => b.Text).ToArray();
-			}
-
-			// presses a message button and waits until the message and the shade behind it (which takes taps) are gone
-			public static void Answer(Device d, string caption)
-			{
-				d.Press(caption);
-				d.WaitUntil(() => !d.Msg.Visible && !Device.Get<Page>(d.Game, "pageBack").Visible);
 			}
 
 			public static VALRABEX._game Game(Device d)
@@ -167,21 +148,15 @@ namespace MusicNote.Tests
 				return Device.Get<VALRABEX._game>(d.Game, "Game");
 			}
 
-			public static string Scores(Device d)
-			{
-				return Device.Get<TextBoxGame>(d.Game, "tbScores").Text;
-			}
-
 			// waits for the next tune: its MIDI started is the song's entry of ms.dat, the four answers name four
 			// songs, the song among them; taps the right or a wrong one and checks the colour it fills with
 			public static void Tune(Device d, bool right)
 			{
 				GameLevel answers = Device.Get<GameLevel>(d.Game, "ButtonsAnswerSimpleGame");
-				d.WaitUntil(() => d.State == GameStates.Game && d.Idle && !d.Msg.Visible && !Device.Get<Page>(d.Game, "pageBack").Visible
-					&& answers.Opacity == 1 && Device.Get<int>(d.Game, "NEWLEVELING") == 0);
+				d.WaitUntil(() => d.TuneReady);
 				int song = Device.Get<_level>(d.Game, "CurLevel").Question;
 				string started = d.Printed.Split('\n').Last(l => l.StartsWith("MediaPlayer start ")).Substring(18);
-				Assert.Equal(PackEntry("ms.dat", song), File.ReadAllBytes(started));
+				Assert.Equal(Device.PackEntry("ms.dat", song), File.ReadAllBytes(started));
 				string name = d.Db.Artists[d.Db.Songs[song].artist].name + " - " + d.Db.Songs[song].name;
 				ButtonAnswer[] buttons = answers.Controls.Cast<ButtonAnswer>().ToArray();
 				Assert.Contains(name, buttons.Select(b => b.Text));
@@ -190,13 +165,6 @@ namespace MusicNote.Tests
 				d.Tap(tapped);
 				Android.Graphics.Color fill = Device.Get<Android.Graphics.Color>(tapped, "cFill");
 				Assert.True(right ? fill.G > fill.R && fill.G > fill.B : fill.R > fill.G && fill.R > fill.B, "fill " + fill.R + "," + fill.G + "," + fill.B);
-			}
-
-			static byte[] PackEntry(string pack, int n)
-			{
-				byte[] all = File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "Assets", pack));
-				int data = BitConverter.ToInt32(all, 0);
-				return all.Skip(data + BitConverter.ToInt32(all, 8 + n * 8)).Take(BitConverter.ToInt32(all, 12 + n * 8)).ToArray();
 			}
 		}
 	}

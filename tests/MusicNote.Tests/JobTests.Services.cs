@@ -12,46 +12,26 @@ namespace MusicNote.Tests
 	{
 		const string StorePage = "startActivity VIEW https://play.google.com/store/apps/";
 
-		static ctrl MenuButton(Device d, string text)
-		{
-			MainMenu menu = Device.Get<MainMenu>(d.Game, "mMenu");
-			d.WaitUntil(() => menu.Controls.Exists(c => ((ButtonCategory)c).Text == text));
-			return menu.Controls.Find(c => ((ButtonCategory)c).Text == text);
-		}
-
-		// the game ignores a tap within 200 ms of the last click, as a player's next tap comes later
-		static void NextTap(Device d)
-		{
-			d.WaitUntil(() => (DateTime.Now - Device.Get<DateTime>(d.Game, "dtOnTapUp")).TotalMilliseconds > 200);
-		}
-
-		// the message window has gone from the screen: the page under it takes taps again
-		static bool MessageGone(Device d)
-		{
-			return !d.Msg.Visible && !Device.Get<Page>(d.Game, "pageBack").Visible;
-		}
-
 		[Fact]
 		public void More_FeedbackOpensTheStorePage_DonateShowsTheStoresAnswer_MaybeNextTimeCloses()
 		{
 			using (Device d = new Device())
 			{
-				d.Tap(MenuButton(d, "More"));
+				d.Tap(d.MenuButton("More"));
 				d.WaitMessage("Reference");
 				d.Press("Feedback");
 				Assert.Contains(StorePage + "details?id=com.example.melodyquiz", d.Printed);
 
-				NextTap(d);
 				d.Press("Donate");
-				d.WaitUntil(() => AlertDialog.Showing != null && MessageGone(d));
+				d.WaitUntil(() => AlertDialog.Showing != null && d.MessageGone);
 				Assert.Contains("dialog title=\"Sorry\" message=\"For some reason now it is impossible to make donations\" negative=\"Maybe next time\"", d.Printed);
 				d.Do("dialog -2");
 
-				d.Tap(MenuButton(d, "More"));
+				d.Tap(d.MenuButton("More"));
 				d.WaitMessage("Reference");
 				string before = d.Printed;
 				d.Press("Maybe next time");
-				d.WaitUntil(() => MessageGone(d));
+				d.WaitUntil(() => d.MessageGone);
 				Assert.Equal(GameStates.MainMenu, d.State);
 				Assert.DoesNotContain("startActivity", d.Printed.Substring(before.Length));
 			}
@@ -62,7 +42,7 @@ namespace MusicNote.Tests
 		{
 			using (Device d = new Device())
 			{
-				d.Tap(MenuButton(d, "Other Games"));
+				d.Tap(d.MenuButton("Other Games"));
 				d.WaitUntil(() => d.Printed.Contains("startActivity"));
 				Assert.Contains(StorePage + "dev?id=0000000000000000000\n", d.Printed);
 				Assert.Equal(GameStates.MainMenu, d.State);
@@ -74,7 +54,7 @@ namespace MusicNote.Tests
 		{
 			using (Device d = new Device())
 			{
-				d.Tap(MenuButton(d, "Play by Categories"));
+				d.Tap(d.MenuButton("Play by Categories"));
 				d.WaitUntil(() => d.State == GameStates.MenuCat && d.Idle, 30000);
 				MenuCategories cats = Device.Get<MenuCategories>(d.Game, "mCats");
 				d.Tap(cats.Controls.Find(c => c.Visible && !c.Enable));
@@ -87,7 +67,7 @@ namespace MusicNote.Tests
 				d.WaitUntil(() => d.Msg.Visible && d.MsgTitle == "Error", 30000);
 				Stopwatch shown = Stopwatch.StartNew();
 				Assert.Equal("Could not load ad. Check your Internet connection", Device.Get<TextBoxGame>(d.Msg, "tbText").Text);
-				d.WaitUntil(() => MessageGone(d), 20000);
+				d.WaitUntil(() => d.MessageGone, 20000);
 				Assert.InRange(shown.ElapsedMilliseconds, 2500, 15000);
 				Assert.Equal(GameStates.MenuCat, d.State);
 			}
@@ -101,7 +81,7 @@ namespace MusicNote.Tests
 				string prefs = Path.Combine(d.Home, "Documents", "shared_prefs", "MainActivity.prefs");
 				string music = "MediaPlayer start " + d.Home + "/Documents/dat/tmp1.mid\n";
 				// the slot list explains itself once: that it has been seen is progress not saved yet
-				d.Tap(MenuButton(d, "Play by levels"));
+				d.Tap(d.MenuButton("Play by levels"));
 				d.WaitUntil(() => d.State == GameStates.MenuSlots && d.Idle, 30000);
 				d.WaitMessage("Reference");
 				Assert.False(File.Exists(prefs) && File.ReadAllText(prefs).Contains("hlp_Slot\tTrue"));
