@@ -1,8 +1,5 @@
 using System;
-using System.Collections.Concurrent;
-using System.Collections.Generic;
 using System.IO;
-using System.Threading;
 using Android.Content;
 using Android.Graphics;
 using Android.Opengl;
@@ -11,7 +8,6 @@ namespace VALRABEX.Graphics
 {
 	/// <summary>
 	/// Экран и общее состояние OpenGL ES 2.0: текущая цель отрисовки, шейдеры, квадрат вершин, шрифты.
-	/// GL вызывается только в потоке, создавшем устройство (поток игрового вида).
 	/// </summary>
 	public class GraphicsDevice
 	{
@@ -38,12 +34,8 @@ namespace VALRABEX.Graphics
 
 		public Context Context;
 
-		// Устройство, чей поток владеет контекстом GL
+		// Устройство с текущим контекстом GL
 		internal static GraphicsDevice Current;
-		int glThread;
-
-		// Освобождения, запрошенные из других потоков: выполняются в потоке GL
-		static readonly ConcurrentQueue<int[]> pendingDelete = new ConcurrentQueue<int[]>();
 
 		RenderTarget2D target;
 		int viewportWidth = -1, viewportHeight = -1;
@@ -54,7 +46,6 @@ namespace VALRABEX.Graphics
 		int quadBuffer;
 		int usedProgram = -1;
 		int blendSrcRGB = -1, blendDstRGB = -1, blendSrcA = -1, blendDstA = -1;
-		static readonly HashSet<string> warned = new HashSet<string>();
 
 		public GraphicsDevice(global::MusicNote.MainActivity context, Core.ContentManager content, int width, int height)
 		{
@@ -62,7 +53,6 @@ namespace VALRABEX.Graphics
 			Width = width;
 			Height = height;
 			dpi = context.Resources.DisplayMetrics.Xdpi;
-			glThread = Environment.CurrentManagedThreadId;
 			Current = this;
 
 			Handy = Typeface.Create("Handy", TypefaceStyle.Normal);
@@ -83,51 +73,10 @@ namespace VALRABEX.Graphics
 			fontSize = size * dpi / 72f;
 		}
 
-		internal static bool OnGLThread
-		{
-			get { return Current != null && Current.glThread == Environment.CurrentManagedThreadId; }
-		}
-
 		/// <summary>
-		/// true в потоке GL; в другом потоке сообщает (один раз на место вызова), что вызов пропущен, как Android без текущего контекста
-		/// </summary>
-		internal bool Check(string what)
-		{
-			if (glThread == Environment.CurrentManagedThreadId)
-			{
-				DeletePending();
-				return true;
-			}
-			Warn(what + " called off the GL thread: skipped");
-			return false;
-		}
-
-		/// <summary>
-		/// Предупреждение в stderr, каждое один раз
-		/// </summary>
-		internal void Warn(string message)
-		{
-			lock (warned)
-			{
-				if (warned.Add(message))
-					Console.Error.WriteLine("GraphicsDevice: " + message);
-			}
-		}
-
-		/// <summary>
-		/// Удаляет имена GL сразу (в потоке GL) или откладывает до ближайшего вызова в потоке GL; 0 = нет
+		/// Удаляет имена GL; 0 = нет
 		/// </summary>
 		internal static void Delete(int texture, int framebuffer)
-		{
-			if (texture == 0 && framebuffer == 0)
-				return;
-			if (OnGLThread)
-				DeleteNow(texture, framebuffer);
-			else
-				pendingDelete.Enqueue(new[] { texture, framebuffer });
-		}
-
-		static void DeleteNow(int texture, int framebuffer)
 		{
 			if (framebuffer != 0)
 			{
@@ -142,22 +91,11 @@ namespace VALRABEX.Graphics
 				GLES20.GlDeleteTextures(1, new[] { texture }, 0);
 		}
 
-		void DeletePending()
-		{
-			int[] names;
-			while (pendingDelete.TryDequeue(out names))
-				DeleteNow(names[0], names[1]);
-		}
-
 		/// <summary>
 		/// Цель отрисовки: текстура-фреймбуфер или null = экран. Область вывода = размер цели.
 		/// </summary>
 		public void SetRenderTarget(RenderTarget2D renderTarget)
 		{
-			if (!Check("SetRenderTarget"))
-				return;
-			if (renderTarget != null && !renderTarget.Prepare())
-				renderTarget = null;
 			target = renderTarget;
 			BindTarget();
 		}
@@ -196,8 +134,6 @@ namespace VALRABEX.Graphics
 
 		public void Clear(Color color)
 		{
-			if (!Check("Clear"))
-				return;
 			GLES20.GlClearColor(color.R / 255f, color.G / 255f, color.B / 255f, color.A / 255f);
 			GLES20.GlClear(GLES20.GlColorBufferBit);
 		}
@@ -269,10 +205,6 @@ namespace VALRABEX.Graphics
 			GLES20.GlAttachShader(sh.prog, vs);
 			GLES20.GlAttachShader(sh.prog, fs);
 			GLES20.GlLinkProgram(sh.prog);
-			int[] status = new int[1];
-			GLES20.GlGetProgramiv(sh.prog, GLES20.GlLinkStatus, status, 0);
-			if (status[0] == 0)
-				throw new InvalidOperationException("shader link failed: " + GLES20.GlGetProgramInfoLog(sh.prog));
 			GLES20.GlDeleteShader(vs);
 			GLES20.GlDeleteShader(fs);
 
@@ -289,10 +221,6 @@ namespace VALRABEX.Graphics
 			int s = GLES20.GlCreateShader(type);
 			GLES20.GlShaderSource(s, source);
 			GLES20.GlCompileShader(s);
-			int[] status = new int[1];
-			GLES20.GlGetShaderiv(s, GLES20.GlCompileStatus, status, 0);
-			if (status[0] == 0)
-				throw new InvalidOperationException("shader compile failed: " + GLES20.GlGetShaderInfoLog(s));
 			return s;
 		}
 
@@ -324,12 +252,12 @@ namespace VALRABEX.Graphics
 		/// </summary>
 		internal int TargetWidth
 		{
-			get { return target == null ? Width : target.texWidth; }
+			get { return target == null ? Width : target.Width; }
 		}
 
 		internal int TargetHeight
 		{
-			get { return target == null ? Height : target.texHeight; }
+			get { return target == null ? Height : target.Height; }
 		}
 	}
 }

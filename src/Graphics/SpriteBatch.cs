@@ -100,15 +100,8 @@ namespace VALRABEX.Graphics
 
 		void DrawQuad(Texture2D texture, float x, float y, float w, float h, Rectangle source, Color color, float rotation, float ox, float oy, Vector2 alphaParams)
 		{
-			if (!GD.Check("SpriteBatch.Draw"))
-				return;
 			if (!texture.Prepare())
 				return;
-			if (texture == GD.Target)
-			{
-				GD.Warn("SpriteBatch.Draw of a render target into itself: skipped");
-				return;
-			}
 			GD.PrepareDrawing();
 			GD.FitViewport();
 
@@ -146,7 +139,7 @@ namespace VALRABEX.Graphics
 			if (alphaParams != null)
 				GLES20.GlUniform2f(GD.blotParamHandle, alphaParams.X, alphaParams.Y);
 			GLES20.GlUniformMatrix4fv(sh0.mMVPMatrixHandle, 1, false, matrix, 0);
-			GLES20.GlUniform4f(sh0.texCoordUniform, sx / texture.texWidth, sy / texture.texHeight, sw / texture.texWidth, sh / texture.texHeight);
+			GLES20.GlUniform4f(sh0.texCoordUniform, sx / texture.Width, sy / texture.Height, sw / texture.Width, sh / texture.Height);
 			GLES20.GlUniform4f(sh0.mColorHandle, color.R / 255f, color.G / 255f, color.B / 255f, color.A / 255f);
 			GLES20.GlBindTexture(GLES20.GlTexture2d, texture.id);
 			GD.SetBlend(srcRGB, dstRGB, srcA, dstA);
@@ -158,9 +151,9 @@ namespace VALRABEX.Graphics
 		/// </summary>
 		public static Color HSV2RGB(float h, float s, float v)
 		{
-			h = (h % 1f + 1f) % 1f * 6f;
-			int sector = (int)Math.Floor(h) % 6;
-			float frac = h - (float)Math.Floor(h);
+			h *= 6f;
+			int sector = (int)h;
+			float frac = h - sector;
 			float p = v * (1 - s);
 			float q = v * (1 - s * frac);
 			float t = v * (1 - s * (1 - frac));
@@ -179,7 +172,7 @@ namespace VALRABEX.Graphics
 
 		static int ToByte(float c)
 		{
-			return (int)Math.Round(Math.Clamp(c, 0f, 1f) * 255f);
+			return (int)Math.Round(c * 255f);
 		}
 	}
 }

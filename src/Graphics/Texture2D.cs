@@ -10,12 +10,8 @@ namespace VALRABEX.Graphics
 	public class Texture2D
 	{
 		internal int id;
-		// Размер, под который выделена текстура GL
-		internal int texWidth, texHeight;
 		protected int width, height;
 		protected bool smooth = true;
-		// Bitmap, полученный вне потока GL: загрузится при первом использовании в потоке GL
-		Bitmap pending;
 
 		/// <summary>
 		/// Пустая заготовка: ничего не рисует, пока не будет ChangeTexture
@@ -35,17 +31,6 @@ namespace VALRABEX.Graphics
 			this.smooth = smooth;
 			width = bitmap.Width;
 			height = bitmap.Height;
-			if (GraphicsDevice.OnGLThread)
-			{
-				pending = null;
-				Upload(bitmap);
-			}
-			else
-				pending = bitmap;
-		}
-
-		void Upload(Bitmap bitmap)
-		{
 			if (id == 0)
 			{
 				int[] names = new int[1];
@@ -55,8 +40,6 @@ namespace VALRABEX.Graphics
 			GLES20.GlBindTexture(GLES20.GlTexture2d, id);
 			SetParameters();
 			GLUtils.TexImage2D(GLES20.GlTexture2d, 0, bitmap, 0);
-			texWidth = bitmap.Width;
-			texHeight = bitmap.Height;
 		}
 
 		protected void SetParameters()
@@ -69,17 +52,11 @@ namespace VALRABEX.Graphics
 		}
 
 		/// <summary>
-		/// В потоке GL: доводит текстуру до готовности; false = рисовать нечего
+		/// false = рисовать нечего (пустая заготовка)
 		/// </summary>
-		internal virtual bool Prepare()
+		internal bool Prepare()
 		{
-			if (pending != null)
-			{
-				Bitmap b = pending;
-				pending = null;
-				Upload(b);
-			}
-			return id != 0 && texWidth > 0 && texHeight > 0;
+			return id != 0;
 		}
 
 		public int Width
@@ -125,7 +102,6 @@ namespace VALRABEX.Graphics
 
 		public virtual void Release()
 		{
-			pending = null;
 			GraphicsDevice.Delete(id, 0);
 			id = 0;
 		}

@@ -20,20 +20,14 @@ namespace VALRABEX.Graphics
 				Bitmap bitmap;
 				using (Stream s = content.GetAsset.Open("Textures/" + name))
 					bitmap = BitmapFactory.DecodeStream(s);
-				if (bitmap == null)
-					throw new InvalidDataException("Textures/" + name + ": not an image");
 				collection[System.IO.Path.GetFileNameWithoutExtension(name)] = new Texture2D(bitmap, true);
-				if (GraphicsDevice.OnGLThread)
-					bitmap.Recycle();
+				bitmap.Recycle();
 			}
 		}
 
 		public Texture2D GetTexture(string name)
 		{
-			Texture2D texture;
-			if (!collection.TryGetValue(name, out texture))
-				throw new KeyNotFoundException("texture \"" + name + "\" is not in Textures/");
-			return texture;
+			return collection[name];
 		}
 
 		public void Release()

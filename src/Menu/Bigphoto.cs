@@ -26,7 +26,7 @@ namespace MusicNote
 			tiny = texCollect.GetTexture("tiny");
 
 			Visible = false;
-			int size = Math.Max((int)(Math.Min(GD.Width, GD.Height) * 0.8f), 1);
+			int size = (int)(Math.Min(GD.Width, GD.Height) * 0.8f);
 			Top = 0;
 			Left = 0;
 			Width = size;
@@ -43,8 +43,6 @@ namespace MusicNote
 		/// </summary>
 		public void Show(Texture2D _photo)
 		{
-			if (_photo == null)
-				return;
 			photo = _photo;
 			FadeIn();
 		}
@@ -52,9 +50,8 @@ namespace MusicNote
 		public override void Refresh()
 		{
 			Fade();
-			Texture2D ph = photo;
 
-			if (!Visible || ph == null)
+			if (!Visible)
 				return;
 
 			GD.SetRenderTarget(resTex);
@@ -62,12 +59,12 @@ namespace MusicNote
 			spriteBatch.Begin();
 
 			// рамка и фото внутри с сохранением пропорций
-			int brd = Math.Max(Width / 40, 1);
+			int brd = Width / 40;
 			spriteBatch.Draw(tiny, new Rectangle(0, 0, Width, Height), Color.White);
 			float inW = Width - brd * 2;
 			float inH = Height - brd * 2;
-			float k = Math.Min(inW / Math.Max(ph.Width, 1), inH / Math.Max(ph.Height, 1));
-			spriteBatch.Draw(ph, new Rectangle(Width / 2f, Height / 2f, ph.Width * k, ph.Height * k), null, Color.White, 0f, ph.p11);
+			float k = Math.Min(inW / photo.Width, inH / photo.Height);
+			spriteBatch.Draw(photo, new Rectangle(Width / 2f, Height / 2f, photo.Width * k, photo.Height * k), null, Color.White, 0f, photo.p11);
 
 			base.Refresh();
 

@@ -66,34 +66,22 @@ namespace MusicNote
 			tex = txCollect.GetTexture(name);
 			step = 0;
 			scaleTex = Math.Min(GD.Width, GD.Height) / 720f;
-			Visible = tex != null && path.Count > 0;
+			Visible = true;
 		}
 
 		public override void Refresh()
 		{
 			if (!Visible)
 				return;
-			if (step >= path.Count || tex == null)
-			{
-				Visible = false;
-				return;
-			}
 
 			m_path p = path[step];
-			int a = (int)(255f * Math.Max(0f, Math.Min(1f, p.alpha)));
+			int a = (int)(255f * p.alpha);
 			spriteBatch.Draw(tex, new Rectangle(_drawRect.Left + p.position.X, _drawRect.Top + p.position.Y, tex.Width * scaleTex, tex.Height * scaleTex),
 				null, new Color(255, 255, 255, a), 0f, tex.p11);
 
 			step++;
 			if (step >= path.Count)
 				Visible = false;
-		}
-
-		public override void Release()
-		{
-			path.Clear();
-			tex = null;
-			base.Release();
 		}
 	}
 }

@@ -33,16 +33,11 @@ namespace MusicNote
 
 		TextBoxGame tbTitle;
 		TextBoxGame tbText;
-		/// <summary>
-		/// Старые элементы, освобождаются в Refresh (поток GL)
-		/// </summary>
-		List<ctrl> toRelease = new List<ctrl>();
-		volatile bool layoutPending;
+		bool layoutPending;
 		int titleBand;
 
-		public static readonly Color colTitle = new Color(85, 112, 156);
-		public static readonly Color colButton = new Color(85, 112, 156);
-		public static readonly Color colButtonNo = new Color(150, 150, 150);
+		static readonly Color colTitle = new Color(85, 112, 156);
+		static readonly Color colButtonNo = new Color(150, 150, 150);
 
 		/// <summary>
 		/// Кнопки окна: флаг, номер ответа (case в MSG_OnAnswer), надпись. В этом порядке они и стоят в окне
@@ -68,20 +63,13 @@ namespace MusicNote
 			Visible = false;
 			Top = 0;
 			Left = 0;
-			Width = Math.Max(width, 1);
-			Height = Math.Max((int)(GD.fontSize * 4f), 1);
+			Width = width;
+			Height = (int)(GD.fontSize * 4f);
 
 			resTex = new RenderTarget2D(Width, Height);
 			GD.SetRenderTarget(resTex);
 			GD.Clear(new Color(255, 255, 255, 0));
 			GD.SetSecondRenderTarget();
-
-			OnAnswer += new EventHandler(OA);
-		}
-
-		protected void OA(object sender, EventArgs e)
-		{
-
 		}
 
 		/// <summary>
@@ -91,10 +79,8 @@ namespace MusicNote
 		{
 			Param = param;
 
-			lock (toRelease)
-			{
-				toRelease.AddRange(Controls);
-			}
+			// старые элементы
+			base.Release();
 			Controls = new List<ctrl>();
 
 			int inner = InnerWidth();
@@ -121,7 +107,7 @@ namespace MusicNote
 				if ((buttons & btFlags[i]) != 0)
 				{
 					ButtonMessage bm = new ButtonMessage(GD, spriteBatch, tiny, btIndexes[i], btCaptions[i]);
-					bm.colorButton = btIndexes[i] == 3 ? colButtonNo : colButton;
+					bm.colorButton = btIndexes[i] == 3 ? colButtonNo : colTitle;
 					bm.Parent = this;
 					bm.OnClick += new EventHandler(Button_OnClick);
 				}
@@ -132,19 +118,17 @@ namespace MusicNote
 
 		static string Clean(string s)
 		{
-			if (s == null)
-				return "";
 			return s.Replace("\r", "").Trim('\n', ' ');
 		}
 
 		int Margin()
 		{
-			return Math.Max(Width / 20, 2);
+			return Width / 20;
 		}
 
 		int InnerWidth()
 		{
-			return Math.Max(Width - Margin() * 2, 1);
+			return Width - Margin() * 2;
 		}
 
 		void Button_OnClick(object sender, EventArgs e)
@@ -168,7 +152,7 @@ namespace MusicNote
 
 		public void Resize(int width)
 		{
-			Width = Math.Max(width, 1);
+			Width = width;
 			layoutPending = true;
 		}
 
@@ -224,7 +208,7 @@ namespace MusicNote
 			{
 				int fb = (int)GD.fontSize;
 				int bh = (int)(GD.fontSize * 2f);
-				int gap = Math.Max(m / 2, 1);
+				int gap = m / 2;
 				int minW = inner / 3;
 				int pad = (int)GD.fontSize;
 
@@ -239,10 +223,10 @@ namespace MusicNote
 					bw = Math.Max(bw, (int)p.MeasureText(bts[i].Caption) + pad * 2);
 				}
 				p.Dispose();
-				bw = Math.Max(Math.Min(bw, inner), 1);
+				bw = Math.Min(bw, inner);
 
 				// ряды по perRow кнопок одной ширины, каждый ряд по центру
-				int perRow = Math.Max((inner + gap) / (bw + gap), 1);
+				int perRow = (inner + gap) / (bw + gap);
 				for (int first = 0; first < bts.Count; first += perRow)
 				{
 					int k = Math.Min(perRow, bts.Count - first);
@@ -264,28 +248,16 @@ namespace MusicNote
 				y += m - gap;
 			}
 
-			Height = Math.Max(y, 1);
+			Height = y;
 			resTex.ChangeSize(Width, Height);
 
 			Left = GD.Width / 2 - Width / 2;
-			Top = Math.Max(GD.Height / 2 - Height / 2, 0);
-		}
-
-		void ReleaseOld()
-		{
-			lock (toRelease)
-			{
-				for (int i = 0; i < toRelease.Count; i++)
-					toRelease[i].Release();
-				toRelease.Clear();
-			}
+			Top = GD.Height / 2 - Height / 2;
 		}
 
 		public override void Refresh()
 		{
 			Fade();
-
-			ReleaseOld();
 
 			if (!Visible)
 				return;
@@ -313,7 +285,6 @@ namespace MusicNote
 
 		public override void Release()
 		{
-			ReleaseOld();
 			resTex.Release();
 			base.Release();
 		}
@@ -325,7 +296,6 @@ namespace MusicNote
 	public class ButtonMessage : ctwt
 	{
 		public int Index;
-		GraphicsDevice GD;
 		SpriteBatch spriteBatch;
 		Texture2D back;
 		public Color colorButton = Color.Gray;
@@ -336,13 +306,12 @@ namespace MusicNote
 
 		public ButtonMessage(GraphicsDevice _gd, SpriteBatch _sb, Texture2D _back, int index, string caption) : base(_gd)
 		{
-			GD = _gd;
 			spriteBatch = _sb;
 			back = _back;
 			Index = index;
 			Caption = caption;
 			Text = caption;
-			_font = GD.Handy;
+			_font = _gd.Handy;
 			TextColor = Color.White;
 			TextAlign = textAlign.hCenter;
 		}
@@ -368,10 +337,7 @@ namespace MusicNote
 			float cx = _drawRect.Left + _drawRect.Width / 2f;
 			float cy = _drawRect.Top + _drawRect.Height / 2f;
 			spriteBatch.Draw(back, new Rectangle(cx, cy, _drawRect.Width * Scale, _drawRect.Height * Scale), null, colorButton, 0f, back.p11);
-			if (!string.IsNullOrEmpty(Text))
-			{
-				spriteBatch.Draw(tText, new Rectangle(cx, cy, tText.Width * Scale, tText.Height * Scale), null, Color.White, 0f, tText.p11);
-			}
+			spriteBatch.Draw(tText, new Rectangle(cx, cy, tText.Width * Scale, tText.Height * Scale), null, Color.White, 0f, tText.p11);
 			base.Refresh();
 		}
 	}

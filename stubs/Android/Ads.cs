@@ -44,8 +44,7 @@ namespace Android.Gms.Ads
 			new Thread(() =>
 			{
 				Thread.Sleep(2000);
-				if (listener != null)
-					listener.OnAdFailedToLoad(ErrorCodeNetworkError);
+				listener.OnAdFailedToLoad(ErrorCodeNetworkError);
 			}) { IsBackground = true }.Start();
 		}
 	}

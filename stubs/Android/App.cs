@@ -117,17 +117,8 @@ namespace Android.App
 
 		public void Click(int which)
 		{
-			EventHandler<DialogClickEventArgs> handler;
-			if (which == -2 && negativeText != null)
-				handler = negativeHandler;
-			else if (items != null && which >= 0 && which < items.Length)
-				handler = itemsHandler;
-			else
-				throw new ArgumentOutOfRangeException(nameof(which), "the dialog has no item or button " + which);
-			if (showing == this)
-				showing = null;
-			if (handler != null)
-				handler(this, new DialogClickEventArgs(which));
+			showing = null;
+			(which == -2 ? negativeHandler : itemsHandler)(this, new DialogClickEventArgs(which));
 		}
 
 		public class Builder

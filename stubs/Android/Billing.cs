@@ -15,7 +15,6 @@ namespace Xamarin.InAppBilling
 	{
 		public string Title { get; set; }
 		public string Price { get; set; }
-		public string ProductId { get; set; }
 	}
 
 	public interface IInAppBillingHandler
@@ -37,8 +36,7 @@ namespace Xamarin.InAppBilling
 		public void Connect()
 		{
 			BillingHandler = new Handler();
-			if (OnConnected != null)
-				OnConnected();
+			OnConnected();
 		}
 
 		class Handler : IInAppBillingHandler
@@ -50,7 +48,7 @@ namespace Xamarin.InAppBilling
 
 			public bool BuyProduct(Product product)
 			{
-				Console.WriteLine("billing buy " + product.ProductId + ": not available");
+				Console.WriteLine("billing buy " + product.Title + ": not available");
 				return false;
 			}
 		}

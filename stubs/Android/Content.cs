@@ -120,8 +120,6 @@ namespace Android.Content
 			foreach (string line in File.ReadAllLines(path))
 			{
 				string[] f = line.Split('\t');
-				if (f.Length != 3)
-					continue;
 				var inv = CultureInfo.InvariantCulture;
 				switch (f[0])
 				{
@@ -140,9 +138,7 @@ namespace Android.Content
 				object v;
 				if (!values.TryGetValue(key, out v))
 					return defValue;
-				if (v is T)
-					return (T)v;
-				throw new InvalidCastException(v.GetType().Name + " cannot be cast to " + typeof(T).Name + " (key " + key + ")");
+				return (T)v;
 			}
 		}
 
@@ -191,8 +187,7 @@ namespace Android.Content
 					lines.Add(type + "\t" + v.Key + "\t" + text);
 				}
 				Directory.CreateDirectory(Path.GetDirectoryName(path));
-				File.WriteAllLines(path + ".tmp", lines);
-				File.Move(path + ".tmp", path, true);
+				File.WriteAllLines(path, lines);
 			}
 			return true;
 		}
@@ -278,18 +273,13 @@ namespace Android.Content.Res
 
 		public AssetFileDescriptor OpenFd(string name)
 		{
-			if (!File.Exists(PathOf(name)))
-				throw new FileNotFoundException("asset not found: " + name, name);
 			return new AssetFileDescriptor(name);
 		}
 
 		public string[] List(string folder)
 		{
-			string dir = PathOf(folder);
-			if (!Directory.Exists(dir))
-				return new string[0];
 			var names = new List<string>();
-			foreach (string entry in Directory.GetFileSystemEntries(dir))
+			foreach (string entry in Directory.GetFileSystemEntries(PathOf(folder)))
 				names.Add(Path.GetFileName(entry));
 			names.Sort(StringComparer.Ordinal);
 			return names.ToArray();

@@ -10,14 +10,11 @@ namespace OpenTK.Platform.Android
 {
 	public class AndroidGameView : global::Android.Views.View
 	{
-		const int TimeoutMs = 120000;
-
 		readonly object gate = new object();
 		Thread thread;
-		bool running, disposed, ended;
-		Exception failure;
+		bool running, disposed;
 		long frames;
-		bool shotWanted, shooting;
+		bool shotWanted;
 		long shots;
 		byte[] shot;
 		IntPtr display, surface, context;
@@ -45,12 +42,7 @@ namespace OpenTK.Platform.Android
 		internal override void Attach(int width, int height)
 		{
 			base.Attach(width, height);
-			lock (gate)
-			{
-				if (thread != null)
-					return;
-				thread = new Thread(Loop) { IsBackground = true, Name = "GLThread" };
-			}
+			thread = new Thread(Loop) { IsBackground = true, Name = "GLThread" };
 			thread.Start();
 		}
 
@@ -74,16 +66,13 @@ namespace OpenTK.Platform.Android
 
 		public void Dispose()
 		{
-			Thread t;
 			lock (gate)
 			{
 				disposed = true;
 				running = false;
 				Monitor.PulseAll(gate);
-				t = thread;
 			}
-			if (t != null && t != Thread.CurrentThread)
-				t.Join(TimeoutMs);
+			thread.Join();
 		}
 
 		public void SwapBuffers()
@@ -92,11 +81,7 @@ namespace OpenTK.Platform.Android
 			lock (gate)
 			{
 				capture = shotWanted;
-				if (capture)
-				{
-					shotWanted = false;
-					shooting = true;
-				}
+				shotWanted = false;
 			}
 			if (capture)
 			{
@@ -105,7 +90,6 @@ namespace OpenTK.Platform.Android
 				{
 					shot = png;
 					shots++;
-					shooting = false;
 					Monitor.PulseAll(gate);
 				}
 			}
@@ -117,11 +101,10 @@ namespace OpenTK.Platform.Android
 		{
 			lock (gate)
 			{
-				if (Thread.CurrentThread == thread)
-					throw new InvalidOperationException("TakeScreenshot waits for the GL thread; call it from another thread");
-				long want = shots + (shooting ? 2 : 1);
+				long want = shots + 1;
 				shotWanted = true;
-				WaitFor(() => shots >= want, "a screenshot");
+				while (shots < want)
+					Monitor.Wait(gate);
 				return shot;
 			}
 		}
@@ -131,74 +114,42 @@ namespace OpenTK.Platform.Android
 			lock (gate)
 			{
 				long want = frames + n;
-				WaitFor(() => frames >= want, n + " frames");
-			}
-		}
-
-		void WaitFor(Func<bool> done, string what)
-		{
-			var clock = Stopwatch.StartNew();
-			while (!done())
-			{
-				if (failure != null)
-					throw new InvalidOperationException("the game view's GL thread failed: " + failure.Message, failure);
-				if (ended)
-					throw new InvalidOperationException("the game view has been disposed");
-				int left = TimeoutMs - (int)clock.ElapsedMilliseconds;
-				if (left <= 0)
-					throw new TimeoutException("waited " + TimeoutMs / 1000 + " s for " + what + " of the game view");
-				Monitor.Wait(gate, left);
+				while (frames < want)
+					Monitor.Wait(gate);
 			}
 		}
 
 		void Loop()
 		{
-			try
+			CreateSurface();
+			OnLoad(EventArgs.Empty);
+			OnResize(EventArgs.Empty);
+			var clock = Stopwatch.StartNew();
+			double last = 0;
+			while (true)
 			{
-				CreateSurface();
-				OnLoad(EventArgs.Empty);
-				OnResize(EventArgs.Empty);
-				var clock = Stopwatch.StartNew();
-				double last = 0;
-				while (true)
+				lock (gate)
 				{
-					lock (gate)
-					{
-						while (!running && !disposed)
-							Monitor.Wait(gate);
-						if (disposed)
-							break;
-					}
-					double start = clock.Elapsed.TotalSeconds;
-					var args = new FrameEventArgs(start - last);
-					last = start;
-					OnUpdateFrame(args);
-					OnRenderFrame(args);
-					lock (gate)
-					{
-						frames++;
-						Monitor.PulseAll(gate);
-					}
-					int sleep = (int)((start + 1.0 / 60 - clock.Elapsed.TotalSeconds) * 1000);
-					if (sleep > 0)
-						Thread.Sleep(sleep);
+					while (!running && !disposed)
+						Monitor.Wait(gate);
+					if (disposed)
+						break;
 				}
-			}
-			catch (Exception e)
-			{
-				Console.Error.WriteLine("AndroidGameView: the GL thread failed: " + e);
-				lock (gate)
-					failure = e;
-			}
-			finally
-			{
-				DestroySurface();
+				double start = clock.Elapsed.TotalSeconds;
+				var args = new FrameEventArgs(start - last);
+				last = start;
+				OnUpdateFrame(args);
+				OnRenderFrame(args);
 				lock (gate)
 				{
-					ended = true;
+					frames++;
 					Monitor.PulseAll(gate);
 				}
+				int sleep = (int)((start + 1.0 / 60 - clock.Elapsed.TotalSeconds) * 1000);
+				if (sleep > 0)
+					Thread.Sleep(sleep);
 			}
+			DestroySurface();
 		}
 
 		void CreateSurface()
@@ -232,16 +183,11 @@ namespace OpenTK.Platform.Android
 
 		void DestroySurface()
 		{
-			if (display == IntPtr.Zero)
-				return;
 			eglMakeCurrent(display, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero);
-			if (surface != IntPtr.Zero)
-				eglDestroySurface(display, surface);
-			if (context != IntPtr.Zero)
-				eglDestroyContext(display, context);
+			eglDestroySurface(display, surface);
+			eglDestroyContext(display, context);
 			eglTerminate(display);
 			eglReleaseThread();
-			display = surface = context = IntPtr.Zero;
 		}
 
 		static Exception EglFailure(string call)

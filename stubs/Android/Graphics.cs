@@ -80,8 +80,6 @@ namespace Android.Graphics
 			SKTypeface = typeface;
 		}
 
-		internal static readonly Typeface Default = Create("sans-serif", TypefaceStyle.Normal);
-
 		public static Typeface Create(string familyName, TypefaceStyle style)
 		{
 			var skStyle = (style & TypefaceStyle.Bold) != 0 ? SKFontStyle.Bold : SKFontStyle.Normal;
@@ -93,7 +91,7 @@ namespace Android.Graphics
 	public class Paint : IDisposable
 	{
 		internal readonly SKPaint SKPaint = new SKPaint { Color = SKColors.Black, IsAntialias = false };
-		Typeface typeface = Typeface.Default;
+		Typeface typeface;
 		float textSize = 12;
 		float textSkewX;
 
@@ -121,7 +119,7 @@ namespace Android.Graphics
 
 		public Typeface SetTypeface(Typeface typeface)
 		{
-			this.typeface = typeface ?? Typeface.Default;
+			this.typeface = typeface;
 			return typeface;
 		}
 
@@ -183,11 +181,7 @@ namespace Android.Graphics
 
 		public static Bitmap CreateBitmap(int width, int height, Config config)
 		{
-			if (width <= 0 || height <= 0)
-				throw new ArgumentException("width and height must be > 0");
-			var bitmap = new SKBitmap(width, height, SKColorType.Rgba8888, SKAlphaType.Premul);
-			bitmap.Erase(SKColors.Transparent);
-			return new Bitmap(bitmap);
+			return new Bitmap(new SKBitmap(width, height, SKColorType.Rgba8888, SKAlphaType.Premul));
 		}
 
 		public void EraseColor(int color)
@@ -216,19 +210,14 @@ namespace Android.Graphics
 
 		public static Bitmap DecodeFile(string path)
 		{
-			if (!File.Exists(path))
-				return null;
 			using (var codec = SKCodec.Create(path))
 				return Decode(codec);
 		}
 
 		static Bitmap Decode(SKCodec codec)
 		{
-			if (codec == null)
-				return null;
 			var info = codec.Info.WithColorType(SKColorType.Rgba8888).WithAlphaType(SKAlphaType.Premul);
-			var bitmap = SKBitmap.Decode(codec, info);
-			return bitmap == null ? null : new Bitmap(bitmap);
+			return new Bitmap(SKBitmap.Decode(codec, info));
 		}
 	}
 
@@ -261,7 +250,7 @@ namespace Android.Graphics
 		{
 			var source = SKRect.Create(bitmap.Width, bitmap.Height);
 			using (var image = SKImage.FromBitmap(bitmap.SKBitmap))
-				canvas.DrawImage(image, source, new SKRect(dst.Left, dst.Top, dst.Right, dst.Bottom), new SKSamplingOptions(SKFilterMode.Linear), paint == null ? null : paint.SKPaint);
+				canvas.DrawImage(image, source, new SKRect(dst.Left, dst.Top, dst.Right, dst.Bottom), new SKSamplingOptions(SKFilterMode.Linear), paint.SKPaint);
 		}
 	}
 }

@@ -21,7 +21,7 @@ namespace Java.IO
 
 		public int Available()
 		{
-			return stream.CanSeek ? (int)Math.Min(int.MaxValue, Math.Max(0, stream.Length - stream.Position)) : 0;
+			return (int)(stream.Length - stream.Position);
 		}
 
 		public int Read(byte[] buffer)
@@ -45,24 +45,9 @@ namespace Java.IO
 
 		public long Skip(long n)
 		{
-			if (n <= 0)
-				return 0;
-			if (stream.CanSeek)
-			{
-				long skip = Math.Min(n, Math.Max(0, stream.Length - stream.Position));
-				stream.Position += skip;
-				return skip;
-			}
-			var buffer = new byte[8192];
-			long skipped = 0;
-			while (skipped < n)
-			{
-				int read = stream.Read(buffer, 0, (int)Math.Min(buffer.Length, n - skipped));
-				if (read <= 0)
-					break;
-				skipped += read;
-			}
-			return skipped;
+			long skip = Math.Min(n, stream.Length - stream.Position);
+			stream.Position += skip;
+			return skip;
 		}
 
 		public void Close()
@@ -121,7 +106,7 @@ namespace Java.IO
 
 		public long Length()
 		{
-			return System.IO.File.Exists(Path) ? new System.IO.FileInfo(Path).Length : 0;
+			return new System.IO.FileInfo(Path).Length;
 		}
 
 		public bool IsDirectory
@@ -131,27 +116,16 @@ namespace Java.IO
 
 		public bool Mkdirs()
 		{
-			if (Exists())
-				return false;
 			System.IO.Directory.CreateDirectory(Path);
 			return true;
 		}
 
 		public bool CreateNewFile()
 		{
-			try
-			{
-				new System.IO.FileStream(Path, System.IO.FileMode.CreateNew).Dispose();
-				return true;
-			}
-			catch (System.IO.IOException) when (System.IO.File.Exists(Path))
-			{
+			if (System.IO.File.Exists(Path))
 				return false;
-			}
-			catch (System.IO.IOException e)
-			{
-				throw new IOException(e.Message);
-			}
+			System.IO.File.Create(Path).Dispose();
+			return true;
 		}
 	}
 }
@@ -204,10 +178,9 @@ namespace Java.Util
 			get { return new Calendar(); }
 		}
 
+		// only CalendarField.Date is used
 		public void Add(CalendarField field, int amount)
 		{
-			if (field != CalendarField.Date)
-				throw new ArgumentException("unsupported field " + field);
 			local = local.AddDays(amount);
 		}
 

@@ -83,8 +83,6 @@ namespace Android.Media
 			string name;
 			lock (sounds)
 			{
-				if (soundID < 1 || soundID > sounds.Count)
-					return 0;
 				name = sounds[soundID - 1];
 				streams++;
 			}

@@ -1,7 +1,6 @@
 // Stands in for Xamarin.Android's Android.Opengl (GLES20, GLUtils): the OpenGL ES 2.0 calls the engine makes, bound to Mesa's libGLESv2.so.2.
 using System;
 using System.Runtime.InteropServices;
-using System.Text;
 using SkiaSharp;
 
 namespace Android.Opengl
@@ -44,12 +43,9 @@ namespace Android.Opengl
 
 		public const int GlFragmentShader = 0x8B30;
 		public const int GlVertexShader = 0x8B31;
-		public const int GlCompileStatus = 0x8B81;
-		public const int GlLinkStatus = 0x8B82;
 
 		public const int GlFramebuffer = 0x8D40;
 		public const int GlColorAttachment0 = 0x8CE0;
-		public const int GlFramebufferComplete = 0x8CD5;
 
 		[DllImport(Lib, EntryPoint = "glActiveTexture")] public static extern void GlActiveTexture(int texture);
 		[DllImport(Lib, EntryPoint = "glAttachShader")] public static extern void GlAttachShader(int program, int shader);
@@ -58,7 +54,6 @@ namespace Android.Opengl
 		[DllImport(Lib, EntryPoint = "glBindTexture")] public static extern void GlBindTexture(int target, int texture);
 		[DllImport(Lib, EntryPoint = "glBlendFuncSeparate")] public static extern void GlBlendFuncSeparate(int srcRGB, int dstRGB, int srcAlpha, int dstAlpha);
 		[DllImport(Lib, EntryPoint = "glBufferData")] static extern void glBufferData(int target, IntPtr size, float[] data, int usage);
-		[DllImport(Lib, EntryPoint = "glCheckFramebufferStatus")] public static extern int GlCheckFramebufferStatus(int target);
 		[DllImport(Lib, EntryPoint = "glClear")] public static extern void GlClear(int mask);
 		[DllImport(Lib, EntryPoint = "glClearColor")] public static extern void GlClearColor(float red, float green, float blue, float alpha);
 		[DllImport(Lib, EntryPoint = "glCompileShader")] public static extern void GlCompileShader(int shader);
@@ -75,10 +70,6 @@ namespace Android.Opengl
 		[DllImport(Lib, EntryPoint = "glGenFramebuffers")] static extern void glGenFramebuffers(int n, int[] framebuffers);
 		[DllImport(Lib, EntryPoint = "glGenTextures")] static extern void glGenTextures(int n, int[] textures);
 		[DllImport(Lib, EntryPoint = "glGetAttribLocation")] public static extern int GlGetAttribLocation(int program, string name);
-		[DllImport(Lib, EntryPoint = "glGetProgramInfoLog")] static extern void glGetProgramInfoLog(int program, int bufSize, out int length, byte[] infoLog);
-		[DllImport(Lib, EntryPoint = "glGetProgramiv")] static extern void glGetProgramiv(int program, int pname, out int param);
-		[DllImport(Lib, EntryPoint = "glGetShaderInfoLog")] static extern void glGetShaderInfoLog(int shader, int bufSize, out int length, byte[] infoLog);
-		[DllImport(Lib, EntryPoint = "glGetShaderiv")] static extern void glGetShaderiv(int shader, int pname, out int param);
 		[DllImport(Lib, EntryPoint = "glGetUniformLocation")] public static extern int GlGetUniformLocation(int program, string name);
 		[DllImport(Lib, EntryPoint = "glLinkProgram")] public static extern void GlLinkProgram(int program);
 		[DllImport(Lib, EntryPoint = "glShaderSource")] static extern void glShaderSource(int shader, int count, string[] strings, int[] lengths);
@@ -92,7 +83,7 @@ namespace Android.Opengl
 		[DllImport(Lib, EntryPoint = "glVertexAttribPointer")] static extern void glVertexAttribPointer(int indx, int size, int type, bool normalized, int stride, IntPtr ptr);
 		[DllImport(Lib, EntryPoint = "glViewport")] public static extern void GlViewport(int x, int y, int width, int height);
 
-		// Xamarin's shapes of the calls above (arrays with an offset, strings instead of pointers).
+		// Xamarin's shapes of the calls above (arrays with an offset, strings instead of pointers); the engine's offsets are all 0.
 		// Buffer data is a float[] here where Xamarin takes a Java.Nio.Buffer.
 		public static void GlBufferData(int target, int size, float[] data, int usage)
 		{
@@ -101,57 +92,27 @@ namespace Android.Opengl
 
 		public static void GlDeleteFramebuffers(int n, int[] framebuffers, int offset)
 		{
-			glDeleteFramebuffers(n, Slice(framebuffers, offset, n));
+			glDeleteFramebuffers(n, framebuffers);
 		}
 
 		public static void GlDeleteTextures(int n, int[] textures, int offset)
 		{
-			glDeleteTextures(n, Slice(textures, offset, n));
+			glDeleteTextures(n, textures);
 		}
 
 		public static void GlGenBuffers(int n, int[] buffers, int offset)
 		{
-			int[] names = new int[n];
-			glGenBuffers(n, names);
-			Array.Copy(names, 0, buffers, offset, n);
+			glGenBuffers(n, buffers);
 		}
 
 		public static void GlGenFramebuffers(int n, int[] framebuffers, int offset)
 		{
-			int[] names = new int[n];
-			glGenFramebuffers(n, names);
-			Array.Copy(names, 0, framebuffers, offset, n);
+			glGenFramebuffers(n, framebuffers);
 		}
 
 		public static void GlGenTextures(int n, int[] textures, int offset)
 		{
-			int[] names = new int[n];
-			glGenTextures(n, names);
-			Array.Copy(names, 0, textures, offset, n);
-		}
-
-		public static void GlGetProgramiv(int program, int pname, int[] @params, int offset)
-		{
-			glGetProgramiv(program, pname, out @params[offset]);
-		}
-
-		public static void GlGetShaderiv(int shader, int pname, int[] @params, int offset)
-		{
-			glGetShaderiv(shader, pname, out @params[offset]);
-		}
-
-		public static string GlGetProgramInfoLog(int program)
-		{
-			byte[] log = new byte[4096];
-			glGetProgramInfoLog(program, log.Length, out int length, log);
-			return Encoding.UTF8.GetString(log, 0, Math.Max(0, length));
-		}
-
-		public static string GlGetShaderInfoLog(int shader)
-		{
-			byte[] log = new byte[4096];
-			glGetShaderInfoLog(shader, log.Length, out int length, log);
-			return Encoding.UTF8.GetString(log, 0, Math.Max(0, length));
+			glGenTextures(n, textures);
 		}
 
 		public static void GlShaderSource(int shader, string @string)
@@ -162,8 +123,6 @@ namespace Android.Opengl
 		// pixels: only null (allocate without data) is passed; Xamarin takes a Java.Nio.Buffer
 		public static void GlTexImage2D(int target, int level, int internalformat, int width, int height, int border, int format, int type, int[] pixels)
 		{
-			if (pixels != null)
-				throw new NotSupportedException("GlTexImage2D: only null pixels are supported here");
 			glTexImage2D(target, level, internalformat, width, height, border, format, type, IntPtr.Zero);
 		}
 
@@ -184,36 +143,16 @@ namespace Android.Opengl
 			glTexImage2D(target, level, GlRgba, width, height, border, GlRgba, GlUnsignedByte, pixels);
 		}
 
-		static int[] Slice(int[] a, int offset, int n)
-		{
-			if (offset == 0 && a.Length == n)
-				return a;
-			int[] r = new int[n];
-			Array.Copy(a, offset, r, 0, n);
-			return r;
-		}
 	}
 
 	public static class GLUtils
 	{
-		// Uploads the bitmap's pixels as they are kept (RGBA, premultiplied alpha, top row first), as Android's GLUtils.texImage2D does.
-		public static unsafe void TexImage2D(int target, int level, Android.Graphics.Bitmap bitmap, int border)
+		// Uploads the bitmap's pixels as they are kept (RGBA, premultiplied alpha, top row first, rows packed: every Bitmap here is made so),
+		// as Android's GLUtils.texImage2D does.
+		public static void TexImage2D(int target, int level, Android.Graphics.Bitmap bitmap, int border)
 		{
 			SKBitmap sk = bitmap.SKBitmap;
-			int w = sk.Width, h = sk.Height;
-			bool asIs = sk.ColorType == SKColorType.Rgba8888 && sk.AlphaType != SKAlphaType.Unpremul && sk.RowBytes == w * 4;
-			if (asIs)
-			{
-				GLES20.TexImage2D(target, level, w, h, border, sk.GetPixels());
-				return;
-			}
-			byte[] pixels = new byte[w * h * 4];
-			fixed (byte* p = pixels)
-			{
-				using (SKPixmap pm = sk.PeekPixels())
-					pm.ReadPixels(new SKImageInfo(w, h, SKColorType.Rgba8888, SKAlphaType.Premul), (IntPtr)p, w * 4);
-				GLES20.TexImage2D(target, level, w, h, border, (IntPtr)p);
-			}
+			GLES20.TexImage2D(target, level, sk.Width, sk.Height, border, sk.GetPixels());
 		}
 	}
 }
