@@ -167,6 +167,21 @@ namespace MusicNote
 		/// <summary>
 		/// Раскладка: заголовок, текст, ряды кнопок; высота окна по содержимому; окно по центру экрана
 		/// </summary>
+		/// <summary>
+		/// Текст во всю ширину окна с верхом в y; возвращает низ текста с отступом
+		/// </summary>
+		int PlaceText(TextBoxGame tb, float size, int y)
+		{
+			int m = Margin();
+			tb.Width = InnerWidth();
+			tb.Height = 1;
+			tb.SetFontSizeByHeight((int)(GD.fontSize * size));
+			Generate(tb);
+			tb.Left = m;
+			tb.Top = y;
+			return y + tb.Height + m;
+		}
+
 		void Layout()
 		{
 			int m = Margin();
@@ -176,26 +191,12 @@ namespace MusicNote
 
 			if (tbTitle != null)
 			{
-				tbTitle.Width = inner;
-				tbTitle.Height = 1;
-				tbTitle.SetFontSizeByHeight((int)(GD.fontSize * 1.1f));
-				Generate(tbTitle);
-				tbTitle.Left = m;
-				tbTitle.Top = y;
-				y += tbTitle.Height + m;
+				y = PlaceText(tbTitle, 1.1f, y);
 				titleBand = y;
 				y += m;
 			}
 			if (tbText != null)
-			{
-				tbText.Width = inner;
-				tbText.Height = 1;
-				tbText.SetFontSizeByHeight((int)(GD.fontSize * 0.9f));
-				Generate(tbText);
-				tbText.Left = m;
-				tbText.Top = y;
-				y += tbText.Height + m;
-			}
+				y = PlaceText(tbText, 0.9f, y);
 
 			List<ButtonMessage> bts = new List<ButtonMessage>();
 			for (int i = 0; i < Controls.Count; i++)
