@@ -311,7 +311,7 @@ namespace Core
 				return;
 			int gInd = Artists [Songs [SongInd].artist].genre;
 			GenresKnown gk = gKnows [gInd];
-			gk.right++;
+			gk.right--;
 			gKnows [gInd] = gk;
 		}
 

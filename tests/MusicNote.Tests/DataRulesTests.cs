@@ -113,6 +113,30 @@ namespace MusicNote.Tests
 			Assert.Equal((0, 2, 2f, -1), (other.RightAnswers, other.Lifes, other.mLocalScores, other.LastSong));
 		}
 
+		// tunes answered right, then wrong, are counted as known (gKnows) as the next start counts them from the saved lists
+		[Fact]
+		public void AnsweredTunes_AreRecordedAsKnown_AsTheNextStartReadsThemBack()
+		{
+			string home = Directory.CreateTempSubdirectory("musicnote").FullName;
+			Core.DataBaseGM db = SavedGame(home);
+			db.SaveGame();  // as the game does before each tune
+			foreach (bool right in new[] { true, false })
+			{
+				_game game = new _game(db, db.Levels[0], 5, true);
+				for (int i = 0; i < 5; i++)
+				{
+					game.NewLevel();
+					if (right)
+						game.RightAnswer();
+					else
+						game.WrongAnswer();
+				}
+				Core.DataBaseGM next = SavedGame(home);
+				Assert.Equal((right ? 5 : 0, 5), (db.gKnows.Values.Sum(k => k.right), db.gKnows.Values.Sum(k => k.all)));
+				Assert.Equal((right ? 5 : 0, 5), (next.gKnows.Values.Sum(k => k.right), next.gKnows.Values.Sum(k => k.all)));
+			}
+		}
+
 		[Fact]
 		public void LoadAllBin_NamesStartingWithADigitAreSlots_TheRestCategories()
 		{

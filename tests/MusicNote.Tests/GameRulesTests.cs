@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using VALRABEX;
 using Xunit;
 
@@ -74,6 +75,21 @@ namespace MusicNote.Tests
 					game.RightAnswer();
 				}
 			}
+		}
+
+		// in a category the first tune is the most popular one of those drawn (Sunday Morning: three of its eight have popularity 5)
+		[Fact]
+		public void NewLevel_InACategory_AsksAPopularTuneFirst()
+		{
+			int popular = 0;
+			for (int seed = 0; seed < 20; seed++)
+			{
+				_game game = new _game(db, db.Categories[3], 20, false);
+				typeof(_game).GetField("rnd", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(game, new Random(seed));
+				if (db.Songs[game.NewLevel().Question].popul == 5)
+					popular++;
+			}
+			Assert.True(popular >= 18, popular + " of 20");
 		}
 
 		// a slot played before goes on where it was left (both when opened and when "Next" leads to it); a finished one starts again

@@ -47,6 +47,7 @@ namespace VALRABEX
         private int cntAnswers = 4;
 
         int Question = -1;
+        bool QuestionAddedToLastQ; // NewLevel внёс вопрос в LastQSongs до ответа
         System.Collections.Generic.List<int> answers = new System.Collections.Generic.List<int>();
 
         int LimitSongs = 5;
@@ -344,7 +345,7 @@ namespace VALRABEX
             do
             {
                 qi = rnd.Next(quests.Count);
-				if (dbGM.Songs[quests[qi]].popul <= LastPopul && (LastArtists.IndexOf(dbGM.Songs[quests[qi]].artist) < LastArtists.Count - 5 || miniCat))
+				if (dbGM.Songs[quests[qi]].popul <= LastPopul && (LastArtists.IndexOf(dbGM.Songs[quests[qi]].artist) == -1 || miniCat))
                     list.Add(qi);
                 uf++;
             } while (uf < 25 && uf < quests.Count);
@@ -366,6 +367,7 @@ namespace VALRABEX
             CurCategory.LastSong = Question;
             ApplyCurCatParams();
 
+            QuestionAddedToLastQ = dbGM.LastQSongs.IndexOf(Question) == -1;
             if (dbGM.LastQSongs.IndexOf(Question) == -1)
             {
                 dbGM.LastQSongs.Add(Question);
@@ -445,6 +447,8 @@ namespace VALRABEX
 		}//Создает новый уровень 
         void AddLastSongsRoW(bool RoW)
         {
+			if (QuestionAddedToLastQ)
+				dbGM.LastQSongs.Remove(Question); // вопроса не было в списке до NewLevel
 			int InLastQ = dbGM.LastQSongs.IndexOf(Question);
 			int InLastWQ = dbGM.LastQWrongSongs.IndexOf(Question);
 			
@@ -468,7 +472,7 @@ namespace VALRABEX
             {
 				dbGM.AddSongToRightGKnows(Question);
 			} 
-			if (!RoW && InLastQ == 1) {
+			if (!RoW && InLastQ != -1) {
 				dbGM.RemSongFromRightGKnows(Question);
             }
            
