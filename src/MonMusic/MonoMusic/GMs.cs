@@ -368,7 +368,7 @@ namespace VALRABEX
             ApplyCurCatParams();
 
             QuestionAddedToLastQ = dbGM.LastQSongs.IndexOf(Question) == -1;
-            if (dbGM.LastQSongs.IndexOf(Question) == -1)
+            if (QuestionAddedToLastQ)
             {
                 dbGM.LastQSongs.Add(Question);
 				if (dbGM.LastQSongs.Count > dbGM.LimitQSongs)
