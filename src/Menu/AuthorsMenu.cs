@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 
-using Android.App; // platform
+using Android.App;
 using Android.Content;
 using Android.Runtime;
 using Android.Views;

@@ -1,6 +1,6 @@
 using System;
 
-using Android.App; // platform
+using Android.App;
 using Android.Content;
 using Android.Runtime;
 using Android.Views;

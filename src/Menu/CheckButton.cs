@@ -1,4 +1,4 @@
-using Android.App; // platform
+using Android.App;
 using Android.Content;
 using Android.Runtime;
 using Android.Views;

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Threading;
 
-using Android.App; // platform
+using Android.App;
 using Android.Content;
 using Android.Runtime;
 using Android.Views;
