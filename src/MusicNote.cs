@@ -156,7 +156,7 @@ namespace MusicNote
 		public Queue<NewMessage> nm;
 
 		int NEWLEVELING = 0;
-		ButtonAnswer bra;
+		ButtonAnswer answeredButton;
 		int NEWLEVELING_timer = 0;
 
 		int timer;
@@ -458,22 +458,22 @@ namespace MusicNote
 				_50x50.Resize(WidthHC, HeightH);
 				_skip.Resize(WidthHR, HeightH);
 			}
-			int things = Math.Min(GD.Width, GD.Height) / 20;
+			int textGap = Math.Min(GD.Width, GD.Height) / 20;
 			// M_ALL
 			m_litleText.ClearPath();
-			m_litleText.ApplyPath(	new m_path { position = new Android.Graphics.Point(GD.Width / 2, GD.Height / 2 + things), alpha = 0 }, 
-				new m_path { position = new Android.Graphics.Point(GD.Width / 2, GD.Height / 3 + things), alpha = 1 }, 5);
-			m_litleText.ApplyPath(	new m_path { position = new Android.Graphics.Point(GD.Width / 2, GD.Height / 3 + things), alpha = 1 }, 
-				new m_path { position = new Android.Graphics.Point(GD.Width / 2, GD.Height / 3 + things), alpha = 1 }, 20);
-			m_litleText.ApplyPath(	new m_path { position = new Android.Graphics.Point(GD.Width / 2, GD.Height / 3 + things), alpha = 1 }, 
-				new m_path { position = new Android.Graphics.Point(GD.Width / 2, GD.Height / 3 + things), alpha = 0 }, 5);
+			m_litleText.ApplyPath(	new m_path { position = new Android.Graphics.Point(GD.Width / 2, GD.Height / 2 + textGap), alpha = 0 }, 
+				new m_path { position = new Android.Graphics.Point(GD.Width / 2, GD.Height / 3 + textGap), alpha = 1 }, 5);
+			m_litleText.ApplyPath(	new m_path { position = new Android.Graphics.Point(GD.Width / 2, GD.Height / 3 + textGap), alpha = 1 }, 
+				new m_path { position = new Android.Graphics.Point(GD.Width / 2, GD.Height / 3 + textGap), alpha = 1 }, 20);
+			m_litleText.ApplyPath(	new m_path { position = new Android.Graphics.Point(GD.Width / 2, GD.Height / 3 + textGap), alpha = 1 }, 
+				new m_path { position = new Android.Graphics.Point(GD.Width / 2, GD.Height / 3 + textGap), alpha = 0 }, 5);
 
 			m_plusScore.ClearPath();
-			m_plusScore.ApplyPath(	new m_path { position = new Android.Graphics.Point(GD.Width / 2, GD.Height / 2 - things), alpha = 0 },
-				new m_path { position = new Android.Graphics.Point(GD.Width / 2, GD.Height / 3 - things), alpha = 1 }, 5);
-			m_plusScore.ApplyPath(	new m_path { position = new Android.Graphics.Point(GD.Width / 2, GD.Height / 3 - things), alpha = 1 }, 
-				new m_path { position = new Android.Graphics.Point(GD.Width / 2, GD.Height / 3 - things), alpha = 1 }, 15);
-			m_plusScore.ApplyPath(	new m_path { position = new Android.Graphics.Point(GD.Width / 2, GD.Height / 3 - things), alpha = 1 }, 
+			m_plusScore.ApplyPath(	new m_path { position = new Android.Graphics.Point(GD.Width / 2, GD.Height / 2 - textGap), alpha = 0 },
+				new m_path { position = new Android.Graphics.Point(GD.Width / 2, GD.Height / 3 - textGap), alpha = 1 }, 5);
+			m_plusScore.ApplyPath(	new m_path { position = new Android.Graphics.Point(GD.Width / 2, GD.Height / 3 - textGap), alpha = 1 }, 
+				new m_path { position = new Android.Graphics.Point(GD.Width / 2, GD.Height / 3 - textGap), alpha = 1 }, 15);
+			m_plusScore.ApplyPath(	new m_path { position = new Android.Graphics.Point(GD.Width / 2, GD.Height / 3 - textGap), alpha = 1 }, 
 				new m_path { position = new Android.Graphics.Point(tbScores.Left + tbScores.Width / 2, tbScores.Top + tbScores.Height / 2), alpha = 0 }, 10);
 
 			BigPhoto.Left = GD.Width / 2 - BigPhoto.Width / 2;
@@ -519,7 +519,7 @@ namespace MusicNote
 			pageBack.Resize(GD);
 			if (gameState == GameStates.MenuSlots || gameState == GameStates.MenuCat)
 			{
-				mCats.RERE(-2);
+				mCats.Rearrange(-2);
 			}
 			GD.SetRenderTarget(BackTex);
 			GD.Clear(new Android.Graphics.Color(251, 242, 220));
@@ -655,7 +655,7 @@ namespace MusicNote
 				// КНОПКИ ИГРОВОЙ
 				case 8:
 					ButtonsAnswerSimpleGame = new GameLevel(GD, spriteBatch, GD.Width, (int)(GD.Height * 2 / 5f), txCollect);
-					ButtonsAnswerSimpleGame.OnAnswer += pp_OnAnswer;
+					ButtonsAnswerSimpleGame.OnAnswer += ButtonsAnswerSimpleGame_OnAnswer;
 					ButtonsAnswerSimpleGame.Top = (int)(GD.Height - GD.Height * 2 / 4f);
 					ButtonsAnswerSimpleGame.Init();
 
@@ -798,44 +798,44 @@ namespace MusicNote
 		{
 			ButtonHint bh = sender as ButtonHint;
 			if (bh == null) return;
-			int cost = cost50x50();
-			int coste = costPhoto();
-			int costee = costSkip();
+			int fiftyCost = cost50x50();
+			int photoCost = costPhoto();
+			int skipCost = costSkip();
 
 			NewMessage message;
 			if (bh == _50x50)
 			{
-				if (cost == 0)
+				if (fiftyCost == 0)
 				{
 					_50x50_OnClick(_50x50, e);
 					return;
 				}
 				message.Title = "50/50";
-				message.Text = "\rDo you want to use the hint for " + cost + "points?";
+				message.Text = "\rDo you want to use the hint for " + fiftyCost + "points?";
 				message.Buttons = ButtonsMessageWindow.btYESNO;
 				message.param = 0;
 			}
 			else if (bh == _photo)
 			{
-				if (coste == 0)
+				if (photoCost == 0)
 				{
 					_photo_OnClick(_photo, e);
 					return;
 				}
 				message.Title = "Show photo";
-				message.Text = "\rDo you want to use the hint for " + coste + "points?";
+				message.Text = "\rDo you want to use the hint for " + photoCost + "points?";
 				message.Buttons = ButtonsMessageWindow.btYESNO;
 				message.param = 1;
 			}
 			else
 			{
-				if (costee == 0)
+				if (skipCost == 0)
 				{
 					_skip_OnClick(_skip, e);
 					return;
 				}
 				message.Title = "Skip the melody";
-				message.Text = "\rDo you want to skip the melody for " + costee + "points?";
+				message.Text = "\rDo you want to skip the melody for " + skipCost + "points?";
 				message.Buttons = ButtonsMessageWindow.btYESNO;
 				message.param = 2;
 			}
@@ -1416,7 +1416,7 @@ namespace MusicNote
 			fxSounds.Play(fxDict["fxAppl" + (rnd.Next(2) + 1)], 1f, 1f, 1, 0, 1);
 		}
 		// ВЫБОР ОТВЕТА
-		void pp_OnAnswer(object sender, EventArgs e)
+		void ButtonsAnswerSimpleGame_OnAnswer(object sender, EventArgs e)
 		{
 			Vibrate();
 
@@ -1449,7 +1449,7 @@ namespace MusicNote
 				rightColor.A = 30;
 				ba.Fill(rightColor);
 
-				int Scorey = Game.RightAnswer();
+				int inRow = Game.RightAnswer();
 
 				if (dbGM.TotalRightAnswers == 100 || dbGM.TotalRightAnswers == 1000)
 				{
@@ -1461,7 +1461,7 @@ namespace MusicNote
 					nm.Enqueue(message);
 					Applods();
 				}
-				if (Scorey == 5 && !dbGM.hlp_5RA)
+				if (inRow == 5 && !dbGM.hlp_5RA)
 				{
 					NewMessage message;
 					message.Title = "Reference";
@@ -1472,14 +1472,14 @@ namespace MusicNote
 					dbGM.hlp_5RA = true;
 					Applods();
 				}
-				string si = " +" + (10 * (Scorey == 3 ? Scorey : 1));
+				string si = " +" + (10 * (inRow == 3 ? inRow : 1));
 
-				if (Scorey == 3)
+				if (inRow == 3)
 				{
 					CurrentPhrase = "m_3inrow";
 					scorePlus = "m_p30";
 				}
-				else if (Scorey == 5)
+				else if (inRow == 5)
 				{
 					CurrentPhrase = "m_freehint";
 					scorePlus = "m_p10";
@@ -1545,7 +1545,7 @@ namespace MusicNote
 				ChangeVolume(-1);
 			}
 			NEWLEVELING = 1;
-			bra = ba;
+			answeredButton = ba;
 			NEWLEVELING_timer = 0;
 		}
 
@@ -1707,7 +1707,7 @@ namespace MusicNote
 
 					if (UpdateLevs)
 					{
-						mLevs.RERE();
+						mLevs.Rearrange();
 						UpdateLevs = false;
 					}
 					// ВЫВОД ХЕЛПА
@@ -1742,7 +1742,7 @@ namespace MusicNote
 					}
 					if (UpdateCats)
 					{
-						mCats.RERE(UpdateLevel);
+						mCats.Rearrange(UpdateLevel);
 						UpdateCats = false;
 					}
 					if (!hOrient)
@@ -1765,7 +1765,7 @@ namespace MusicNote
 				case GameStates.MenuCat:
 					if (UpdateCats)
 					{
-						mCats.RERE(-1);
+						mCats.Rearrange(-1);
 						UpdateCats = false;
 					}
 					if (!hOrient)
@@ -1808,12 +1808,12 @@ namespace MusicNote
 					}
 					else if (NEWLEVELING == 4)
 					{
-						bra.ClearMask = true;
+						answeredButton.ClearMask = true;
 						NEWLEVELING++;
 					}
 					else if (NEWLEVELING == 5)
 					{
-						if (!bra.ClearMask)
+						if (!answeredButton.ClearMask)
 							NEWLEVELING++;
 					}
 					else if (NEWLEVELING == 6)

@@ -127,14 +127,14 @@ namespace VALRABEX.Graphics
 			graphDev.SetRenderTarget(resTex);
 			graphDev.Clear(new Color(255, 255, 255, 0));
 			spriteBatch.Begin(bFactors.one, bFactors.one_minus_sAlpha, bFactors.one, bFactors.one);
-			Vector2 resource = new Vector2(simbols[1].Width / 2, simbols[1].Height / 2);
+			Vector2 origin = new Vector2(simbols[1].Width / 2, simbols[1].Height / 2);
 			for (int i = 0; i < lps.Count; i++)
 			{
 				int numImg = lps[i].n_simb;
 				float angle = lps[i].Angle;
 				float scale = (float)Math.Pow(0.75, lps[i].lev);
 				int _scalew = (int)(_sizeb * scale), _scaleh = (int)(_sizeb * scale);
-				spriteBatch.Draw(simbols[lps[i].n_simb], new Rectangle((int)centerback.X, (int)centerback.Y, _scalew, _scaleh), simbols[numImg].Bounds, col, (angle), resource);
+				spriteBatch.Draw(simbols[lps[i].n_simb], new Rectangle((int)centerback.X, (int)centerback.Y, _scalew, _scaleh), simbols[numImg].Bounds, col, (angle), origin);
 				if (ScalePhoto > 0.0f && (i == lps.Count - 1))
 				{
 					spriteBatch.Begin();

@@ -26,7 +26,7 @@ namespace VALRABEX {
         Graphics.GraphicsDevice GD;
         Graphics.SpriteBatch spriteBatch;
         public VALRABEX.Graphics.RenderTarget2D resTex;
-        TextBoxGame[] tbAchieves;
+        TextBoxGame[] tbAuthors;
         public int _scroll;
         public int MaxScroll;
         Graphics.Textures txCollect;
@@ -46,74 +46,74 @@ namespace VALRABEX {
         }
 
         public void Init() {
-            tbAchieves = new TextBoxGame[5];
+            tbAuthors = new TextBoxGame[5];
             int width = (int)(Width - Width / 4.5f * 2);
             int topIndex = (int)(Height / 10.0f);
             int ind = 0;
 
-            tbAchieves[ind] = new TextBoxGame(GD, spriteBatch, width, topIndex, GD.Handy, txCollect);
-            tbAchieves[ind].Left = (int)(Width / 4.5f);
-            tbAchieves[ind].Top = 0;
-            tbAchieves[ind].Parent = this;
-            tbAchieves[ind].Init();
-            tbAchieves[ind].TextAlign = textAlign.hLeft;
-            tbAchieves[ind].SetFontSizeByHeight((int)(GD.fontSize));
-            tbAchieves[ind].FakeBold = true;
-            tbAchieves[ind].VisibleRomb = true;
-            tbAchieves[ind].colRomb = Graphics.SpriteBatch.HSV2RGB(0.94722223f, 0.28f, .75f);
-            tbAchieves[ind].Text = "Авторы проекта:";
+            tbAuthors[ind] = new TextBoxGame(GD, spriteBatch, width, topIndex, GD.Handy, txCollect);
+            tbAuthors[ind].Left = (int)(Width / 4.5f);
+            tbAuthors[ind].Top = 0;
+            tbAuthors[ind].Parent = this;
+            tbAuthors[ind].Init();
+            tbAuthors[ind].TextAlign = textAlign.hLeft;
+            tbAuthors[ind].SetFontSizeByHeight((int)(GD.fontSize));
+            tbAuthors[ind].FakeBold = true;
+            tbAuthors[ind].VisibleRomb = true;
+            tbAuthors[ind].colRomb = Graphics.SpriteBatch.HSV2RGB(0.94722223f, 0.28f, .75f);
+            tbAuthors[ind].Text = "Авторы проекта:";
 
             ind++;
-            tbAchieves[ind] = new TextBoxGame(GD, spriteBatch, width, topIndex, GD.Handy, txCollect);
-            tbAchieves[ind].Left = (int)(Width / 3);
-            tbAchieves[ind].Top = (int)(topIndex * 1.0f + tbAchieves[ind - 1].Top);
-            tbAchieves[ind].Parent = this;
-            tbAchieves[ind].Init();
-            tbAchieves[ind].perenos = false;
-            tbAchieves[ind].FakeItalic = true;
-            tbAchieves[ind].TextAlign = textAlign.hLeft;
-            tbAchieves[ind].SetFontSizeByHeight((int)(GD.fontSize));
-            tbAchieves[ind].Text = "Иван Петров\nСергей Смирнов";
+            tbAuthors[ind] = new TextBoxGame(GD, spriteBatch, width, topIndex, GD.Handy, txCollect);
+            tbAuthors[ind].Left = (int)(Width / 3);
+            tbAuthors[ind].Top = (int)(topIndex * 1.0f + tbAuthors[ind - 1].Top);
+            tbAuthors[ind].Parent = this;
+            tbAuthors[ind].Init();
+            tbAuthors[ind].perenos = false;
+            tbAuthors[ind].FakeItalic = true;
+            tbAuthors[ind].TextAlign = textAlign.hLeft;
+            tbAuthors[ind].SetFontSizeByHeight((int)(GD.fontSize));
+            tbAuthors[ind].Text = "Иван Петров\nСергей Смирнов";
 
             ind++;
-            tbAchieves[ind] = new TextBoxGame(GD, spriteBatch, width, topIndex, GD.Handy, txCollect);
-            tbAchieves[ind].Left = (int)(Width / 4.5f);
-            tbAchieves[ind].Top = (int)(topIndex * 2.5f + tbAchieves[ind - 1].Top);
-            tbAchieves[ind].Parent = this;
-            tbAchieves[ind].Init();
-            tbAchieves[ind].TextAlign = textAlign.hLeft;
-            tbAchieves[ind].SetFontSizeByHeight((int)(GD.fontSize));
-            tbAchieves[ind].FakeBold = true;
-            tbAchieves[ind].VisibleRomb = true;
-            tbAchieves[ind].colRomb = Graphics.SpriteBatch.HSV2RGB(0.94722223f, 0.28f, .75f);
-            tbAchieves[ind].Text = "Дизайн:";
+            tbAuthors[ind] = new TextBoxGame(GD, spriteBatch, width, topIndex, GD.Handy, txCollect);
+            tbAuthors[ind].Left = (int)(Width / 4.5f);
+            tbAuthors[ind].Top = (int)(topIndex * 2.5f + tbAuthors[ind - 1].Top);
+            tbAuthors[ind].Parent = this;
+            tbAuthors[ind].Init();
+            tbAuthors[ind].TextAlign = textAlign.hLeft;
+            tbAuthors[ind].SetFontSizeByHeight((int)(GD.fontSize));
+            tbAuthors[ind].FakeBold = true;
+            tbAuthors[ind].VisibleRomb = true;
+            tbAuthors[ind].colRomb = Graphics.SpriteBatch.HSV2RGB(0.94722223f, 0.28f, .75f);
+            tbAuthors[ind].Text = "Дизайн:";
 
             ind++;
-            tbAchieves[ind] = new TextBoxGame(GD, spriteBatch, width, topIndex, GD.Handy, txCollect);
-            tbAchieves[ind].Left = (int)(Width / 3);
-            tbAchieves[ind].Top = (int)(topIndex * 1.0f + tbAchieves[ind - 1].Top);
-            tbAchieves[ind].Parent = this;
-            tbAchieves[ind].Init();
-            tbAchieves[ind].perenos = false;
-            tbAchieves[ind].FakeItalic = true;
-            tbAchieves[ind].TextAlign = textAlign.hLeft;
-            tbAchieves[ind].SetFontSizeByHeight((int)(GD.fontSize));
-            tbAchieves[ind].isLink = true;
-            tbAchieves[ind].Text = "Мария Иванова";
-            tbAchieves[ind].OnClick += jul_OnClick;
+            tbAuthors[ind] = new TextBoxGame(GD, spriteBatch, width, topIndex, GD.Handy, txCollect);
+            tbAuthors[ind].Left = (int)(Width / 3);
+            tbAuthors[ind].Top = (int)(topIndex * 1.0f + tbAuthors[ind - 1].Top);
+            tbAuthors[ind].Parent = this;
+            tbAuthors[ind].Init();
+            tbAuthors[ind].perenos = false;
+            tbAuthors[ind].FakeItalic = true;
+            tbAuthors[ind].TextAlign = textAlign.hLeft;
+            tbAuthors[ind].SetFontSizeByHeight((int)(GD.fontSize));
+            tbAuthors[ind].isLink = true;
+            tbAuthors[ind].Text = "Мария Иванова";
+            tbAuthors[ind].OnClick += jul_OnClick;
 
             ind++;
-            tbAchieves[ind] = new TextBoxGame(GD, spriteBatch, width, topIndex, GD.Handy, txCollect);
-            tbAchieves[ind].Left = (int)(Width / 5.5f);
-            tbAchieves[ind].Top = (int)(topIndex * 2.0f + tbAchieves[ind - 1].Top);
-            tbAchieves[ind].Parent = this;
-            tbAchieves[ind].Init();
-            tbAchieves[ind].perenos = false;
-            tbAchieves[ind].TextAlign = textAlign.hCenter;
-            tbAchieves[ind].SetFontSizeByHeight((int)(GD.fontSize));
-            tbAchieves[ind].isLink = true;
-            tbAchieves[ind].Text = "Наша группа";
-            tbAchieves[ind].OnClick += group_OnClick;
+            tbAuthors[ind] = new TextBoxGame(GD, spriteBatch, width, topIndex, GD.Handy, txCollect);
+            tbAuthors[ind].Left = (int)(Width / 5.5f);
+            tbAuthors[ind].Top = (int)(topIndex * 2.0f + tbAuthors[ind - 1].Top);
+            tbAuthors[ind].Parent = this;
+            tbAuthors[ind].Init();
+            tbAuthors[ind].perenos = false;
+            tbAuthors[ind].TextAlign = textAlign.hCenter;
+            tbAuthors[ind].SetFontSizeByHeight((int)(GD.fontSize));
+            tbAuthors[ind].isLink = true;
+            tbAuthors[ind].Text = "Наша группа";
+            tbAuthors[ind].OnClick += group_OnClick;
 
             ind++;
         }
@@ -139,29 +139,29 @@ namespace VALRABEX {
             topIndex = (int)(Height / 10.0f);
             int ind = 0;
 
-            tbAchieves[ind].Left = (int)(Width / 4.5f);
-            tbAchieves[ind].Top = 0;
-            tbAchieves[ind].SetFontSizeByHeight((int)(GD.fontSize));
+            tbAuthors[ind].Left = (int)(Width / 4.5f);
+            tbAuthors[ind].Top = 0;
+            tbAuthors[ind].SetFontSizeByHeight((int)(GD.fontSize));
 
             ind++;
-            tbAchieves[ind].Left = (int)(Width / 3);
-            tbAchieves[ind].Top = (int)(topIndex * 1.0f + tbAchieves[ind - 1].Top);
-            tbAchieves[ind].SetFontSizeByHeight((int)(GD.fontSize));
+            tbAuthors[ind].Left = (int)(Width / 3);
+            tbAuthors[ind].Top = (int)(topIndex * 1.0f + tbAuthors[ind - 1].Top);
+            tbAuthors[ind].SetFontSizeByHeight((int)(GD.fontSize));
 
             ind++;
-            tbAchieves[ind].Left = (int)(Width / 4.5f);
-            tbAchieves[ind].Top = (int)(topIndex * 2.5f + tbAchieves[ind - 1].Top);
-            tbAchieves[ind].SetFontSizeByHeight((int)(GD.fontSize));
+            tbAuthors[ind].Left = (int)(Width / 4.5f);
+            tbAuthors[ind].Top = (int)(topIndex * 2.5f + tbAuthors[ind - 1].Top);
+            tbAuthors[ind].SetFontSizeByHeight((int)(GD.fontSize));
 
             ind++;
-            tbAchieves[ind].Left = (int)(Width / 3);
-            tbAchieves[ind].Top = (int)(topIndex * 1.0f + tbAchieves[ind - 1].Top);
-            tbAchieves[ind].SetFontSizeByHeight((int)(GD.fontSize));
+            tbAuthors[ind].Left = (int)(Width / 3);
+            tbAuthors[ind].Top = (int)(topIndex * 1.0f + tbAuthors[ind - 1].Top);
+            tbAuthors[ind].SetFontSizeByHeight((int)(GD.fontSize));
 
             ind++;
-            tbAchieves[ind].Left = (int)(Width / 5.5f);
-            tbAchieves[ind].Top = (int)(topIndex * 2.0f + tbAchieves[ind - 1].Top);
-            tbAchieves[ind].SetFontSizeByHeight((int)(GD.fontSize));
+            tbAuthors[ind].Left = (int)(Width / 5.5f);
+            tbAuthors[ind].Top = (int)(topIndex * 2.0f + tbAuthors[ind - 1].Top);
+            tbAuthors[ind].SetFontSizeByHeight((int)(GD.fontSize));
 
             ind++;
         }

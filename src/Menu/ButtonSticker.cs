@@ -41,11 +41,11 @@ namespace VALRABEX {
         }
 
         public void Init() {
-            ButtonCategory_OnResize(this, EventArgs.Empty);
+            ButtonSticker_OnResize(this, EventArgs.Empty);
         }
 
 
-        void ButtonCategory_OnResize(object sender, EventArgs e) {
+        void ButtonSticker_OnResize(object sender, EventArgs e) {
             scalePic = (float)(Math.Min(Width, Height)) / (float)pic.Height;
         }
 

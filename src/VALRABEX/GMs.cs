@@ -308,7 +308,7 @@ namespace VALRABEX
 
             return list;
 		}//Выдает неповторяющийся список Ответов для минимального набора из категории
-		_level FenratorLevel()
+		_level JubileeLevel()
 		{
 			_level level;
 			int Q = 58;
@@ -328,7 +328,7 @@ namespace VALRABEX
 			GotPhoto = false;
 			Got50x50 = false;
 			if (dbGM.TotalRightAnswers == 99 || dbGM.TotalRightAnswers == 999)
-				return FenratorLevel();
+				return JubileeLevel();
 
 			_level level;
 			level.Question = -1;
@@ -487,7 +487,7 @@ namespace VALRABEX
 
 			dbGM.TotalRightAnswers++;
 
-            var k = RightAnswers;
+            var inRow = RightAnswers;
             if (RightAnswers == 3) dbGM.mScore = RightAnswers;
 			else dbGM.mScore = 1f;
 					if (RightAnswers == 5)
@@ -509,7 +509,7 @@ namespace VALRABEX
 
             ApplyCurCatParams();
             AddLastSongsRoW(true);
-			return k;
+			return inRow;
 		}
 
         void ApplyCurCatParams()

@@ -22,7 +22,7 @@ namespace VALRABEX
 		public int MaxScroll;
 		Textures txCollect;
 		Core.DataBaseGM dbGM;
-		MusicNote.MusicNote _game;
+		MusicNote.MusicNote game;
 
 		Texture2D btCheck;
 
@@ -50,7 +50,7 @@ namespace VALRABEX
 
 		public MenuCategories(MusicNote.MusicNote Game,GraphicsDevice _gd,SpriteBatch _sb,Core.DataBaseGM DBGM,int WD,int HT,Textures texCollect)
 		{
-			_game = Game;
+			game = Game;
 			GD = _gd;
 			spriteBatch = _sb;
 			Top = 0;
@@ -138,7 +138,7 @@ namespace VALRABEX
 			}
 		}
 
-		void rrr(ButtonCategory bC)
+		void UpdateButton(ButtonCategory bC)
 		{
 			int i = bC.Index;
 			if (bC.Index<0){
@@ -181,7 +181,7 @@ namespace VALRABEX
 			bC.Update();
 
 		}
-		public void RERE(int Level=-1)
+		public void Rearrange(int Level=-1)
 		{
 			if(Level==-2){Level = LastLevel;}else LastLevel = Level;
 			Scroll = 0;
@@ -206,9 +206,9 @@ namespace VALRABEX
 			int lengthToRomb =(int)(SmallRHt?wd/3:wd/5);
 			if(SmallRHt)lengthToRomb = System.Math.Min(lengthToRomb,GD.Width/30);
 
-			bool FNIL=false;
+			bool foundUnfinished=false;
 
-			int SCRLFind=0;
+			int scrollToUnfinished=0;
 			int inCol = 0;
 			for (int i = 0; i < this.Controls.Count; i++) {
 				if (this.Controls[i] as ButtonCategory !=null) {
@@ -234,19 +234,19 @@ namespace VALRABEX
 						{
 							bt.Top = inCol%cntInColumn*ht;
 							bt.Left = inCol/cntInColumn*(wd+lengthToRomb)+lengthToRomb*4;
-							if (b&&!FNIL){SCRLFind = bt.Left - (int)(bt.lengthToRomb*3);FNIL=true;}//3-подсчет длины гипотенузы ромба
+							if (b&&!foundUnfinished){scrollToUnfinished = bt.Left - (int)(bt.lengthToRomb*3);foundUnfinished=true;}//3-подсчет длины гипотенузы ромба
 						}
 						else
 						{
 							bt.Top = inCol*ht;
 							bt.Left = lengthToRomb;
-							if (b&&!FNIL){SCRLFind = bt.Top;FNIL=true;}
+							if (b&&!foundUnfinished){scrollToUnfinished = bt.Top;foundUnfinished=true;}
 						}
 						bt.Width = wd;
 						bt.Height = (int)ht;
 						maxTop = System.Math.Max(maxTop,bt.Top+(int)ht);
 						bt.SetFontSizeByHeight((int)GD.fontSize);
-						rrr(bt);
+						UpdateButton(bt);
 						bt.ForceUpdate();
 						inCol++;
 					}
@@ -259,13 +259,13 @@ namespace VALRABEX
 			else{
 				MaxScroll = maxTop - (int)(Height * 3 / 4.0f);
 			}
-			Scroll = SCRLFind;
+			Scroll = scrollToUnfinished;
 		}
 		public void ChangeRegime(bool OnlineOn)
 		{
 			online = OnlineOn;
 		}
-		public void RERE2(bool Levels,int Level)
+		public void Rearrange2(bool Levels,int Level)
 		{
 			_scroll=0;
 			int cnt=0;
@@ -374,7 +374,7 @@ namespace VALRABEX
 				default:str = "th";break;
 				}
 
-				_game.nm.Enqueue (new MusicNote.NewMessage (){Title = "Attention", Text = "\rYou need to reach the " + a.ToString () + str + " level or watch the video ",Buttons = (MusicNote.ButtonsMessageWindow)(128|16),param=j+1});
+				game.nm.Enqueue (new MusicNote.NewMessage (){Title = "Attention", Text = "\rYou need to reach the " + a.ToString () + str + " level or watch the video ",Buttons = (MusicNote.ButtonsMessageWindow)(128|16),param=j+1});
 			}
 		}
 		public int Scroll

@@ -112,7 +112,7 @@ namespace VALRABEX
 			return 0;
 		}
 
-		public void RERE()
+		public void Rearrange()
 		{
 			int cLstInRow = 8;
 			bool SmallRHt = Width>Height;
@@ -152,7 +152,7 @@ namespace VALRABEX
 			Height = height ;
 			resTex.ChangeSize(width,height);
 
-			RERE();
+			Rearrange();
 		}
 
 		protected void OA(object sender,EventArgs e)

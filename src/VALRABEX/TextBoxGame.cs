@@ -31,10 +31,10 @@ namespace VALRABEX
 		}
 		public void Init()
 		{
-			OnResize+=new EventHandler(ButtonAnswer_OnResize);
-			ButtonAnswer_OnResize(this,EventArgs.Empty);
+			OnResize+=new EventHandler(TextBoxGame_OnResize);
+			TextBoxGame_OnResize(this,EventArgs.Empty);
 		}
-		private void ButtonAnswer_OnResize(object sender, EventArgs e)
+		private void TextBoxGame_OnResize(object sender, EventArgs e)
 		{
 			Margin = (int)(Width/40.0);
 		}

@@ -65,7 +65,7 @@ namespace MusicNote.Tests
 			foreach (category c in db.Levels.Concat(db.Categories).ToList())
 			{
 				_game game = new _game(db, c, c.Songs.Length > 5 ? 20 : 5, c.Songs.Length <= 5);
-				db.TotalRightAnswers = 0;  // the 100th tune is a set one (FenratorLevel)
+				db.TotalRightAnswers = 0;  // the 100th tune is a set one (JubileeLevel)
 				for (int i = 0; i < 12; i++)
 				{
 					_level level = game.NewLevel();
