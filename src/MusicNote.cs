@@ -784,15 +784,15 @@ namespace MusicNote
 
 		public int cost50x50()
 		{
-			return (int)Math.Abs((-50) * dbGM.m50x50Cost * dbGM.mHints);
+			return (int)Math.Abs(DataBaseGM._50x50Cost * dbGM.m50x50Cost * dbGM.mHints);
 		}
 		public int costPhoto()
 		{
-			return (int)Math.Abs((-100) * dbGM.mPhotoCost * dbGM.mHints);
+			return (int)Math.Abs(DataBaseGM.PhotoCost * dbGM.mPhotoCost * dbGM.mHints);
 		}
 		public int costSkip()
 		{
-			return (int)Math.Abs((-500) * dbGM.mSkipCost * dbGM.mHints);
+			return (int)Math.Abs(DataBaseGM.SkipCost * dbGM.mSkipCost * dbGM.mHints);
 		}
 		void _hint_OnClick(object sender, EventArgs e)
 		{
@@ -1360,9 +1360,9 @@ namespace MusicNote
 		// ПЕРЕКРАСКА ХИНТОВ
 		void RollHints()
 		{
-			bool canCost50 = dbGM.Scores >= Math.Abs((-50) * dbGM.m50x50Cost * dbGM.mHints);
-			bool canCostPhoto = dbGM.Scores >= Math.Abs((-100) * dbGM.mPhotoCost * dbGM.mHints);
-			bool canCostSkip = dbGM.Scores >= Math.Abs((-500) * dbGM.mSkipCost * dbGM.mHints);
+			bool canCost50 = dbGM.Scores >= Math.Abs(DataBaseGM._50x50Cost * dbGM.m50x50Cost * dbGM.mHints);
+			bool canCostPhoto = dbGM.Scores >= Math.Abs(DataBaseGM.PhotoCost * dbGM.mPhotoCost * dbGM.mHints);
+			bool canCostSkip = dbGM.Scores >= Math.Abs(DataBaseGM.SkipCost * dbGM.mSkipCost * dbGM.mHints);
 
 			_50x50.Colored = true;
 			_photo.Colored = true;
@@ -1633,7 +1633,7 @@ namespace MusicNote
 			}
 
 			// Заголовок
-			if ((int)gameState != 0)
+			if (gameState != GameStates.Logo)
 			{
 				tbTitle.Update();
 				tbScores.Update();
@@ -1643,7 +1643,7 @@ namespace MusicNote
 			}
 
 			// КНОПКА НАЗАД И ОКНА
-			if ((int)gameState != 0)
+			if (gameState != GameStates.Logo)
 			{
 				if (GetBack)
 				{
@@ -2290,14 +2290,14 @@ namespace MusicNote
 		void ChangeCostHints()
 		{
 			{
-				_50x50_Text = ((int)Math.Abs((-50) * dbGM.m50x50Cost * dbGM.mHints)).ToString();
-				_photo_Text = ((int)Math.Abs((-100) * dbGM.mPhotoCost * dbGM.mHints)).ToString();
-				_skip_Text = ((int)Math.Abs((-500) * dbGM.mSkipCost * dbGM.mHints)).ToString();
+				_50x50_Text = ((int)Math.Abs(DataBaseGM._50x50Cost * dbGM.m50x50Cost * dbGM.mHints)).ToString();
+				_photo_Text = ((int)Math.Abs(DataBaseGM.PhotoCost * dbGM.mPhotoCost * dbGM.mHints)).ToString();
+				_skip_Text = ((int)Math.Abs(DataBaseGM.SkipCost * dbGM.mSkipCost * dbGM.mHints)).ToString();
 			}
 		}
 		void _50x50_OnClick(object sender, EventArgs e)
 		{
-			if (dbGM.Scores < (int)Math.Abs((-50) * dbGM.m50x50Cost * dbGM.mHints)) return;
+			if (dbGM.Scores < (int)Math.Abs(DataBaseGM._50x50Cost * dbGM.m50x50Cost * dbGM.mHints)) return;
 
 			fxSounds.Play(fxDict["fxHint"], 1f, 1f, 1, 0, 1);
 
@@ -2325,7 +2325,7 @@ namespace MusicNote
 		}
 		void _photo_OnClick(object sender, EventArgs e)
 		{
-			if (dbGM.Scores < (int)Math.Abs((-100) * dbGM.mPhotoCost * dbGM.mHints)) return;
+			if (dbGM.Scores < (int)Math.Abs(DataBaseGM.PhotoCost * dbGM.mPhotoCost * dbGM.mHints)) return;
 
 			fxSounds.Play(fxDict["fxHint"], 1f, 1f, 1, 0, 1);
 
@@ -2339,7 +2339,7 @@ namespace MusicNote
 		}
 		void _skip_OnClick(object sender, EventArgs e)
 		{
-			if (dbGM.Scores < (int)Math.Abs((-500) * dbGM.mSkipCost * dbGM.mHints)) return;
+			if (dbGM.Scores < (int)Math.Abs(DataBaseGM.SkipCost * dbGM.mSkipCost * dbGM.mHints)) return;
 			Blocked = true;
 
 			fxSounds.Play(fxDict["fxHint"], 1f, 1f, 1, 0, 1);

@@ -496,16 +496,16 @@ namespace VALRABEX
                 dbGM.mPhotoCost = dbGM.m50x50Cost = dbGM.mSkipCost = 1;
                 RightAnswers = 0;
             }
-            dbGM.Scores += (int)(10 * dbGM.mScore);
-            LocalScores += (int)(10 * dbGM.mScore);
+            dbGM.Scores += (int)(DataBaseGM.SongScore * dbGM.mScore);
+            LocalScores += (int)(DataBaseGM.SongScore * dbGM.mScore);
             LastPopul--;
             if (LastPopul < 1)
                 LastPopul = 1;
 
 
-            if (dbGM.m50x50Cost > 1) dbGM.m50x50Cost = System.Math.Max(1, dbGM.m50x50Cost - 0.1f);
-            if (dbGM.mPhotoCost > 1) dbGM.mPhotoCost = System.Math.Max(1, dbGM.mPhotoCost - 0.1f);
-            if (dbGM.mSkipCost > 1) dbGM.mSkipCost = System.Math.Max(1, dbGM.mSkipCost - 0.1f);
+            if (dbGM.m50x50Cost > 1) dbGM.m50x50Cost = System.Math.Max(1, dbGM.m50x50Cost - DataBaseGM.minHint);
+            if (dbGM.mPhotoCost > 1) dbGM.mPhotoCost = System.Math.Max(1, dbGM.mPhotoCost - DataBaseGM.minHint);
+            if (dbGM.mSkipCost > 1) dbGM.mSkipCost = System.Math.Max(1, dbGM.mSkipCost - DataBaseGM.minHint);
 
             ApplyCurCatParams();
             AddLastSongsRoW(true);
@@ -552,13 +552,13 @@ namespace VALRABEX
         public void Get50x50()
         {
             Got50x50 = true;
-            dbGM.Scores += (int)(-50 * dbGM.m50x50Cost * dbGM.mHints);
+            dbGM.Scores += (int)(DataBaseGM._50x50Cost * dbGM.m50x50Cost * dbGM.mHints);
             if (dbGM.mHints == 1)
             {
                 if (dbGM.m50x50Cost < 1)
                     dbGM.m50x50Cost = 1;
                 else
-                    dbGM.m50x50Cost *= 1.4f;
+                    dbGM.m50x50Cost *= DataBaseGM.plsHint;
             }
 
 
@@ -576,13 +576,13 @@ namespace VALRABEX
             GotPhoto = true;
 
 			//абы как работающая эмуляция уменьшения очков на 100
-			dbGM.Scores += (int)(-100 * dbGM.mPhotoCost * dbGM.mHints);
+			dbGM.Scores += (int)(DataBaseGM.PhotoCost * dbGM.mPhotoCost * dbGM.mHints);
             if (dbGM.mHints == 1)
             {
                 if (dbGM.mPhotoCost < 1)
                     dbGM.mPhotoCost = 1;
                 else
-                    dbGM.mPhotoCost *= 1.4f;
+                    dbGM.mPhotoCost *= DataBaseGM.plsHint;
             }
 
             LastPopul++;
@@ -597,13 +597,13 @@ namespace VALRABEX
         }
         public void GetSkip()
         {
-            dbGM.Scores += (int)(-500 * dbGM.mSkipCost * dbGM.mHints);
+            dbGM.Scores += (int)(DataBaseGM.SkipCost * dbGM.mSkipCost * dbGM.mHints);
             if (dbGM.mHints == 1)
             {
                 if (dbGM.mSkipCost < 1)
                     dbGM.mSkipCost = 1;
                 else
-                    dbGM.mSkipCost *= 1.4f;
+                    dbGM.mSkipCost *= DataBaseGM.plsHint;
             }
 
 

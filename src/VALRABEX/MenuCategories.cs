@@ -374,7 +374,7 @@ namespace VALRABEX
 				default:str = "th";break;
 				}
 
-				game.nm.Enqueue (new MusicNote.NewMessage (){Title = "Attention", Text = "\rYou need to reach the " + a.ToString () + str + " level or watch the video ",Buttons = (MusicNote.ButtonsMessageWindow)(128|16),param=j+1});
+				game.nm.Enqueue (new MusicNote.NewMessage (){Title = "Attention", Text = "\rYou need to reach the " + a.ToString () + str + " level or watch the video ",Buttons = MusicNote.ButtonsMessageWindow.btYES_NO_OPEN,param=j+1});
 			}
 		}
 		public int Scroll
