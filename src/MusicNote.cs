@@ -308,14 +308,14 @@ namespace MusicNote
 			if (!hOrient)
 			{
 				// SPRING
-				ScaleSpring = Math.Min((float)GD.Height / bgSpring.Height, ((float)GD.Width / 14f / bgSpring.Width));
+				ScaleSpring = Math.Min((float)GD.Height / bgSpring.Height, (GD.Width / 14f / bgSpring.Width));
 				// LINES
 				ScaleLine = (float)GD.Width / bgLine.Width * .85f;
 				// CIRCLE
 				SizeCircle = (int)(GD.Height / 2.9f);
 				PositionCircle = new Vector2(GD.Width / 2f, GD.Height / 4.03f);
 				// LIST
-				bgListScale = (float)(SizeCircle * .9f / (bgListV.Width * .8f));
+				bgListScale = SizeCircle * .9f / (bgListV.Width * .8f);
 				// LINES
 				IntervalLines = GD.Height / 30;
 				CountLines = GD.Height / IntervalLines - 3;
@@ -336,7 +336,7 @@ namespace MusicNote
 				WidthHR = (int)(WidthHC * 1.21f);
 				HeightH = (int)(SizeCircle / 4.3f);
 
-				interval = HeightH + (int)((float)SizeCircle / 30f);
+				interval = HeightH + (int)(SizeCircle / 30f);
 				HalfSize = (int)((float)interval * 2);
 				// МЕНЮ КАТЕГОРИЙ
 				offsetYmCat = (int)(PositionCircle.Y - IntervalLines * 2 + 4 * IntervalLines);
@@ -383,14 +383,14 @@ namespace MusicNote
 			else
 			{
 				// SPRING
-				ScaleSpring = (float)Math.Min((float)GD.Height / bgSpring.Height, ((float)GD.Width / 16.2f / bgSpring.Width));
+				ScaleSpring = Math.Min((float)GD.Height / bgSpring.Height, (GD.Width / 16.2f / bgSpring.Width));
 				// LINES
 				ScaleLine = (float)GD.Width / bgLine.Width * .85f;
 				// CIRCLE
 				SizeCircle = (int)(GD.Height / 2f);
 				PositionCircle = new Vector2(GD.Width / 4f, GD.Height / 3.6f);
 				// LIST
-				bgListScale = (float)(SizeCircle * .9f / (bgListH.Height * .8f));
+				bgListScale = SizeCircle * .9f / (bgListH.Height * .8f);
 				// LINES
 				IntervalLines = (int)(GD.Height / 26.8f);
 				CountLines = GD.Height / IntervalLines - 3;
@@ -398,7 +398,7 @@ namespace MusicNote
 				BlockCross = new Vector2((float)(Math.Cos(2.4434609944039534) * SizeCircle * .65f), (float)(Math.Sin(2.4434609944039534) * SizeCircle * .65f));
 				BlockCross = BlockCross + PositionCircle;
 				ScaleBtCross = SizeCircle / 6.65f / btBlock.Width;
-				ScaleBtCheck = (float)GD.Height / 40f / btCheck.Width;
+				ScaleBtCheck = GD.Height / 40f / btCheck.Width;
 				// CENTERCIRCLE
 				PC.Resize(SizeCircle);
 				PC.Left = (int)(PositionCircle.X - SizeCircle / 2);
@@ -411,7 +411,7 @@ namespace MusicNote
 				WidthHR = (int)(WidthHC * 1.21f);
 				HeightH = (int)(SizeCircle / 4.3f);
 
-				interval = HeightH + (int)((float)SizeCircle / 30f);
+				interval = HeightH + (int)(SizeCircle / 30f);
 				HalfSize = (int)((float)interval * 2);
 				// МЕНЮ КАТЕГОРИЙ
 				HalfSizeCircle = (int)(PositionCircle.Y + SizeCircle / 2d * 1.1f);
@@ -479,23 +479,23 @@ namespace MusicNote
 			BigPhoto.Left = GD.Width / 2 - BigPhoto.Width / 2;
 			BigPhoto.Top = GD.Height / 2 - BigPhoto.Height / 2;
 
-			mLevs.Top = (int)HalfSizeCircle;
+			mLevs.Top = HalfSizeCircle;
 
-			MSG.Left = (int)(GD.Width / 2 - MSG.Width / 2);
+			MSG.Left = GD.Width / 2 - MSG.Width / 2;
 			MSG.Top = (int)Math.Max((GD.Height / 2 - MSG.DrawingRect.Height / 2f), 0);
 
-			count_TapesV = (int)Math.Ceiling((float)GD.Width / ((float)tapeFlag[3].Width * scale_Tape)) + 1;
-			count_TapesH = (int)Math.Ceiling((float)GD.Height / ((float)tapeFlag[0].Height * scale_Tape)) + 1;		
+			count_TapesV = (int)Math.Ceiling(GD.Width / (tapeFlag[3].Width * scale_Tape)) + 1;
+			count_TapesH = (int)Math.Ceiling(GD.Height / (tapeFlag[0].Height * scale_Tape)) + 1;		
 
-			mMenu.Top = (int)HalfSizeCircle;
+			mMenu.Top = HalfSizeCircle;
 			mMenu.Left = 0;
 
-			auMenu.Top = (int)HalfSizeCircle;
+			auMenu.Top = HalfSizeCircle;
 			auMenu.Resize(GD.Width, GD.Height - HalfSizeCircle);
 
-			dHeight = GD.Height - (int)HalfSizeCircle - context.av.Height;
+			dHeight = GD.Height - HalfSizeCircle - context.av.Height;
 			mCats.Resize(WidthList, dHeight);
-			mCats.Top = (int)HalfSizeCircle;
+			mCats.Top = HalfSizeCircle;
 
 			if (hOrient)
 			{
@@ -506,8 +506,8 @@ namespace MusicNote
 				mCats.Left = (int)(PositionCircle.X - mCats.Width / 2f);
 			}
 
-			ButtonsAnswerSimpleGame.Resize(GD.Width, GD.Height - (int)HalfSizeCircle - context.av.Height);
-			ButtonsAnswerSimpleGame.Top = (int)HalfSizeCircle;
+			ButtonsAnswerSimpleGame.Resize(GD.Width, GD.Height - HalfSizeCircle - context.av.Height);
+			ButtonsAnswerSimpleGame.Top = HalfSizeCircle;
 
 			mLevs.Resize((int)(GD.Width - bgSpring.Width * ScaleSpring), GD.Height - offsetYmCat);
 			mLevs.Left = (int)(bgSpring.Width * ScaleSpring);
@@ -551,10 +551,10 @@ namespace MusicNote
 				spriteBatch.Draw(bgLine, new Rectangle((int)(GD.Width / 2 - bgLine.Width * ScaleLine / 2f), 
 					tbTitle.Top + tbTitle.Height * 1.2f - (int)(bgLine.Height * ScaleLine) / 2,
 					(int)(bgLine.Width * ScaleLine), srcHeight), new Android.Graphics.Color(255, 255, 255));
-			spriteBatch.Draw(bgLine, new Rectangle(GD.Width / 2, (int)HalfSizeCircle, (int)(bgLine.Width * ScaleLine), srcHeight), null, 
+			spriteBatch.Draw(bgLine, new Rectangle(GD.Width / 2, HalfSizeCircle, (int)(bgLine.Width * ScaleLine), srcHeight), null, 
 				new Android.Graphics.Color(255, 255, 255), 0, bgLine.p11);
-			spriteBatch.Draw(bgLine, new Rectangle((int)(GD.Width / 2 - bgLine.Width * ScaleLine / 2f), (int)(ButtonsAnswerSimpleGame.Top +
-					ButtonsAnswerSimpleGame.Height - (int)(bgLine.Height * ScaleLine) / 2),
+			spriteBatch.Draw(bgLine, new Rectangle((int)(GD.Width / 2 - bgLine.Width * ScaleLine / 2f), ButtonsAnswerSimpleGame.Top +
+					ButtonsAnswerSimpleGame.Height - (int)(bgLine.Height * ScaleLine) / 2,
 				(int)(bgLine.Width * ScaleLine), srcHeight), new Android.Graphics.Color(255, 255, 255));
 			GD.SetSecondRenderTarget();
 		}
@@ -1639,7 +1639,7 @@ namespace MusicNote
 				tbScores.Update();
 
 				if (hOrient)
-					tbTitle.Top = (int)tbScores.Top + tbScores.Height;
+					tbTitle.Top = tbScores.Top + tbScores.Height;
 			}
 
 			// КНОПКА НАЗАД И ОКНА

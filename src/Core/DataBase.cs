@@ -94,7 +94,7 @@ namespace Core
 				string name = rb.ReadString();
 				Genres.Add(name);
 				cur++;
-				percentLoaded = (float)cur / (float)all;
+				percentLoaded = (float)cur / all;
 			}
 
 			for (int i = 0; i < cntArtists; ++i)
@@ -107,7 +107,7 @@ namespace Core
 				BigGenres [ar.genre]++;
 				Artists.Add(ar);
 				cur++;
-				percentLoaded = (float)cur / (float)all;
+				percentLoaded = (float)cur / all;
 			}
 
 			for (int i = 0; i < cntSongs; ++i)
@@ -122,7 +122,7 @@ namespace Core
 				Songs.Add(s);
 				InitSongToGKnows (i);
 				cur++;
-				percentLoaded = (float)cur / (float)all;
+				percentLoaded = (float)cur / all;
 			}
 
 			LimitQSongs = Songs.Count / 2;
@@ -156,7 +156,7 @@ namespace Core
 					Categories.Add (cat);
 				}
 				cur++;
-				percentLoaded = (float)cur / (float)all;
+				percentLoaded = (float)cur / all;
 			}
 				
 			LoadGame(path);
@@ -180,7 +180,7 @@ namespace Core
 				string name = br.ReadString();
 				Genres.Add(name);
 				cur++;
-				percentLoaded = (float)cur / (float)all;
+				percentLoaded = (float)cur / all;
 			}
 
 			for (int i = 0; i < cntArtists; ++i)
@@ -193,7 +193,7 @@ namespace Core
 				BigGenres [ar.genre]++;
 				Artists.Add(ar);
 				cur++;
-				percentLoaded = (float)cur / (float)all;
+				percentLoaded = (float)cur / all;
 			}
 
 			for (int i = 0; i < cntSongs; ++i)
@@ -208,7 +208,7 @@ namespace Core
 				Songs.Add(s);
 				InitSongToGKnows (i);
 				cur++;
-				percentLoaded = (float)cur / (float)all;
+				percentLoaded = (float)cur / all;
 			}
 			LimitQSongs = Songs.Count / 2;
 			for (int i = 0; i < cntLevels; ++i)
@@ -240,7 +240,7 @@ namespace Core
 					Categories.Add (cat);
 				}
 				cur++;
-				percentLoaded = (float)cur / (float)all;
+				percentLoaded = (float)cur / all;
 			}
 			br.Close ();
 			LoadGame(path);

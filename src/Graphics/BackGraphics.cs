@@ -225,8 +225,8 @@ namespace VALRABEX.Graphics
                 int mnAng = 3;
                 Tree.angl = (rnd.Next(amin) + mnAng) * (rnd.Next(2) == 0 ? 1 : -1);
             }
-            float curWidth = ((float)(1.0f - (float)Tree.len / (float)Tree.CurrentST.length)) * (Tree.CurrentST.nw - 3) + 3;
-            float nextWidth = ((float)(1.0f - (float)(Tree.len + 1) / (float)Tree.CurrentST.length)) * (Tree.CurrentST.nw - 3) + 3;
+            float curWidth = (1.0f - (float)Tree.len / Tree.CurrentST.length) * (Tree.CurrentST.nw - 3) + 3;
+            float nextWidth = (1.0f - (float)(Tree.len + 1) / Tree.CurrentST.length) * (Tree.CurrentST.nw - 3) + 3;
             if (Tree.CurrentST.parent + 1 < Tree.limit && curWidth > 1 && Math.Abs(rnd.Next(500) - 250) < 20)
             {
                 if (Tree.CurrentST.x > 0 && Tree.CurrentST.y > 0 && Tree.CurrentST.x < graphDev.Width && Tree.CurrentST.y < graphDev.Height)
@@ -257,13 +257,13 @@ namespace VALRABEX.Graphics
             Vector2 norm = new Vector2(x2 - x1, y2 - y1);
             int Count = (int)Math.Round(norm.Length());
             norm = norm.Normalize();
-            float dlt = (width2 - width) / (float)Count;
+            float dlt = (width2 - width) / Count;
             int j = 0;int h = 2;
             do
             {
                 int t = (int)(width + dlt * j);
                 
-                spriteBatch.Draw((Texture2D)pen,new Rectangle((int)x, (int)y, t, t), null, col, angl,pen.p11);
+                spriteBatch.Draw(pen,new Rectangle((int)x, (int)y, t, t), null, col, angl,pen.p11);
 
                 x += norm.X * h;
                 y += norm.Y * h;

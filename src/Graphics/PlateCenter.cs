@@ -52,7 +52,7 @@ namespace VALRABEX.Graphics
 			Width = Size;
 			Height = Size;
 			_sizeb = Size;
-			_sizep = (int)((float)(Size) / 1.2911f);
+			_sizep = (int)(Size / 1.2911f);
 			circlePhoto = new RenderTarget2D(_sizep, _sizep);
 			centerback = new Vector2(_sizeb / 2, _sizeb / 2);
 			centerphoto = new Vector2(_sizep / 2, _sizep / 2);
@@ -69,7 +69,7 @@ namespace VALRABEX.Graphics
 			Width = Size;
 			Height = Size;
 			_sizeb = Size;
-			_sizep = (int)((float)(Size) / 1.2911f);
+			_sizep = (int)(Size / 1.2911f);
 			resTex.ChangeSize(Width, Height);
 			circlePhoto.ChangeSize(_sizep, _sizep);
 			centerback = new Vector2(_sizeb / 2, _sizeb / 2);
@@ -138,7 +138,7 @@ namespace VALRABEX.Graphics
 				if (ScalePhoto > 0.0f && (i == lps.Count - 1))
 				{
 					spriteBatch.Begin();
-					spriteBatch.Draw((Texture2D)circlePhoto, new Rectangle((int)centerback.X, (int)centerback.Y, _sizep, _sizep), circlePhoto.Bounds, col, 0, circlePhoto.p11);
+					spriteBatch.Draw(circlePhoto, new Rectangle((int)centerback.X, (int)centerback.Y, _sizep, _sizep), circlePhoto.Bounds, col, 0, circlePhoto.p11);
 				}
 			}
 

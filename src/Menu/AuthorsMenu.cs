@@ -65,7 +65,7 @@ namespace VALRABEX {
 
             ind++;
             tbAuthors[ind] = new TextBoxGame(GD, spriteBatch, width, topIndex, GD.Handy, txCollect);
-            tbAuthors[ind].Left = (int)(Width / 3);
+            tbAuthors[ind].Left = Width / 3;
             tbAuthors[ind].Top = (int)(topIndex * 1.0f + tbAuthors[ind - 1].Top);
             tbAuthors[ind].Parent = this;
             tbAuthors[ind].Init();
@@ -90,7 +90,7 @@ namespace VALRABEX {
 
             ind++;
             tbAuthors[ind] = new TextBoxGame(GD, spriteBatch, width, topIndex, GD.Handy, txCollect);
-            tbAuthors[ind].Left = (int)(Width / 3);
+            tbAuthors[ind].Left = Width / 3;
             tbAuthors[ind].Top = (int)(topIndex * 1.0f + tbAuthors[ind - 1].Top);
             tbAuthors[ind].Parent = this;
             tbAuthors[ind].Init();
@@ -120,12 +120,12 @@ namespace VALRABEX {
 
         private void group_OnClick(object sender, EventArgs e) {
             Intent intent = new Intent(Intent.ActionView, Android.Net.Uri.Parse("https://community.example/notes-group"));
-            (GD.Context as Context).StartActivity(intent);
+            GD.Context.StartActivity(intent);
         }
 
         private void jul_OnClick(object sender, EventArgs e) {
             Intent intent = new Intent(Intent.ActionView, Android.Net.Uri.Parse("https://portfolio.example/designer"));
-            (GD.Context as Context).StartActivity(intent);
+            GD.Context.StartActivity(intent);
         }
 
         public void Resize(int width, int height) {
@@ -144,7 +144,7 @@ namespace VALRABEX {
             tbAuthors[ind].SetFontSizeByHeight((int)(GD.fontSize));
 
             ind++;
-            tbAuthors[ind].Left = (int)(Width / 3);
+            tbAuthors[ind].Left = Width / 3;
             tbAuthors[ind].Top = (int)(topIndex * 1.0f + tbAuthors[ind - 1].Top);
             tbAuthors[ind].SetFontSizeByHeight((int)(GD.fontSize));
 
@@ -154,7 +154,7 @@ namespace VALRABEX {
             tbAuthors[ind].SetFontSizeByHeight((int)(GD.fontSize));
 
             ind++;
-            tbAuthors[ind].Left = (int)(Width / 3);
+            tbAuthors[ind].Left = Width / 3;
             tbAuthors[ind].Top = (int)(topIndex * 1.0f + tbAuthors[ind - 1].Top);
             tbAuthors[ind].SetFontSizeByHeight((int)(GD.fontSize));
 

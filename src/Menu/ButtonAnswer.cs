@@ -67,7 +67,7 @@ namespace VALRABEX {
 
         public void Fill(Color _color) {
             cFill = _color;
-            cFill.A = (byte)255;
+            cFill.A = 255;
             List<Graphics.Vector2> masks = new List<VALRABEX.Graphics.Vector2>();
             masks.Add(new Graphics.Vector2(0.0f, 0.5f));
             masks.Add(new Graphics.Vector2(1.0f, 0.5f));

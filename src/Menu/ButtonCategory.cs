@@ -108,7 +108,7 @@ namespace VALRABEX {
         {
             base.ForceUpdate();
             pMaskAns.Iter();
-            scaleRomb = FontSize * 0.7f / (float)romb.Height;
+            scaleRomb = FontSize * 0.7f / romb.Height;
         }
         public override void Refresh()
         {

@@ -35,7 +35,7 @@ namespace VALRABEX {
             Width = wd;
             Height = ht;
             pic = txCollect.GetTexture("b_level");
-            scalePic = (float)(Math.Min(wd, ht)) / (float)pic.Height;
+            scalePic = (float)Math.Min(wd, ht) / pic.Height;
             rnd = new Random(DateTime.Now.Millisecond);
             margText = Math.Max(Height, Width) / 10;
         }
@@ -46,7 +46,7 @@ namespace VALRABEX {
 
 
         void ButtonSticker_OnResize(object sender, EventArgs e) {
-            scalePic = (float)(Math.Min(Width, Height)) / (float)pic.Height;
+            scalePic = (float)Math.Min(Width, Height) / pic.Height;
         }
 
         public override void Update() {

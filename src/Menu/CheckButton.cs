@@ -25,7 +25,7 @@ namespace VALRABEX {
             Width = wd;
             Height = ht;
             pic = txCollect.GetTexture(picname);
-            Scale = (float)Height / (float)pic.Height;
+            Scale = (float)Height / pic.Height;
         }
 
         public override void Refresh() {

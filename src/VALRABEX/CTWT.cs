@@ -75,7 +75,7 @@ namespace VALRABEX
 				{
 					//примерный средний размер 1 буквы
 					int avSym = (int)(wid*1.1f / Text.Length);
-					int cntInLength =(int) ((float)Width/ (float)avSym);
+					int cntInLength =(int) ((float)Width/ avSym);
 					int last=0;
 					System.Text.StringBuilder sb = new System.Text.StringBuilder(Text);
 					for(int i=0;i < Text.Length;i+= cntInLength)
@@ -124,23 +124,23 @@ namespace VALRABEX
 				case textAlign.hCenter:
 					tC.DrawText(lstr[i],o+  Width/2-lineWidth/2,tTop,textPaint);
 						maxWid = Math.Max(o+Width/2+lineWidth/2,maxWid);
-						maxLWid = Math.Max((int)((float)lineWidth/(float)lstr[i].Length),maxLWid);
+						maxLWid = Math.Max((int)((float)lineWidth/lstr[i].Length),maxLWid);
 					break;
 				case textAlign.hLeft:
 					tC.DrawText (lstr[i],o, tTop, textPaint);
 						maxWid = Math.Max(o+lineWidth,maxWid);
-						maxLWid = Math.Max((int)((float)lineWidth/(float)lstr[i].Length),maxLWid);
+						maxLWid = Math.Max((int)((float)lineWidth/lstr[i].Length),maxLWid);
 					break;
 				case textAlign.hRight:
 						tC.DrawText (lstr[i],o+ Width-lineWidth,tTop, textPaint);
 						maxWid = Math.Max((int)(o+Width-gd.link.Width*scarr),maxWid);
-						maxLWid = Math.Max((int)((float)lineWidth/(float)lstr[i].Length),maxLWid);
+						maxLWid = Math.Max((int)((float)lineWidth/lstr[i].Length),maxLWid);
 					break;
 				}
 				}
 			}
 
-			if(isLink)	tC.DrawBitmap (gd.link, null,new Rectangle((float)(maxWid+maxLWid),Height/2f -gd.link.Height*scarr/2,gd.link.Width*scarr,gd.link.Height*scarr).GetRect(),LinkPaint);
+			if(isLink)	tC.DrawBitmap (gd.link, null,new Rectangle(maxWid+maxLWid,Height/2f -gd.link.Height*scarr/2,gd.link.Width*scarr,gd.link.Height*scarr).GetRect(),LinkPaint);
 
 			if (tText==null){
 				tText = new Texture2D(tB,true);

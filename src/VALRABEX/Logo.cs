@@ -42,8 +42,8 @@ namespace VALRABEX
         {
             Mask.Clear();
             Opacity = 0;
-			scale = Math.Min(this.Width, this.Height) / 2f / (float)inkLogo.Width;
-			scaleBr = Math.Min(this.Width, this.Height) / 2f / (float)inkLogo.Width;
+			scale = Math.Min(this.Width, this.Height) / 2f / inkLogo.Width;
+			scaleBr = Math.Min(this.Width, this.Height) / 2f / inkLogo.Width;
 
             ws = WorkStates.Working;
             new Java.Lang.Thread(Working).Start();

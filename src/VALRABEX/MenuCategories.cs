@@ -61,7 +61,7 @@ namespace VALRABEX
 			txCollect = texCollect;
 
 			btCheck = txCollect.GetTexture ("bt_check");
-			ScaleBtCheck = (float)GD.Height/40.0f/btCheck.Width;
+			ScaleBtCheck = GD.Height/40.0f/btCheck.Width;
 			this.resTex = new RenderTarget2D(this.Width, this.Height);
 			GD.SetRenderTarget(resTex);
 
@@ -91,7 +91,7 @@ namespace VALRABEX
 					InitIndex++;
 					return;
 				}
-				ButtonCategory bt = new ButtonCategory(GD,spriteBatch,wd,(int)(ht),txCollect);
+				ButtonCategory bt = new ButtonCategory(GD,spriteBatch,wd,ht,txCollect);
 				bt._font = GD.Handy;
 				bt.Left = this.Width-wd;
 				bt.Init();
@@ -116,7 +116,7 @@ namespace VALRABEX
 				i -= dbGM.Categories.Count;
 				if(i<dbGM.Levels.Count)
 				{
-					ButtonCategory bt = new ButtonCategory(GD,spriteBatch,wd,(int)ht,txCollect);
+					ButtonCategory bt = new ButtonCategory(GD,spriteBatch,wd,ht,txCollect);
 
 					bt._font = GD.Handy;
 					bt.Left = this.Width-wd;
@@ -203,7 +203,7 @@ namespace VALRABEX
 				cntInColumn = 1;
 				ht = (int)(GD.fontSize*4);
 			}
-			int lengthToRomb =(int)(SmallRHt?wd/3:wd/5);
+			int lengthToRomb =SmallRHt?wd/3:wd/5;
 			if(SmallRHt)lengthToRomb = System.Math.Min(lengthToRomb,GD.Width/30);
 
 			bool foundUnfinished=false;
@@ -234,7 +234,7 @@ namespace VALRABEX
 						{
 							bt.Top = inCol%cntInColumn*ht;
 							bt.Left = inCol/cntInColumn*(wd+lengthToRomb)+lengthToRomb*4;
-							if (b&&!foundUnfinished){scrollToUnfinished = bt.Left - (int)(bt.lengthToRomb*3);foundUnfinished=true;}//3-подсчет длины гипотенузы ромба
+							if (b&&!foundUnfinished){scrollToUnfinished = bt.Left - bt.lengthToRomb*3;foundUnfinished=true;}//3-подсчет длины гипотенузы ромба
 						}
 						else
 						{
@@ -243,8 +243,8 @@ namespace VALRABEX
 							if (b&&!foundUnfinished){scrollToUnfinished = bt.Top;foundUnfinished=true;}
 						}
 						bt.Width = wd;
-						bt.Height = (int)ht;
-						maxTop = System.Math.Max(maxTop,bt.Top+(int)ht);
+						bt.Height = ht;
+						maxTop = System.Math.Max(maxTop,bt.Top+ht);
 						bt.SetFontSizeByHeight((int)GD.fontSize);
 						UpdateButton(bt);
 						bt.ForceUpdate();
@@ -328,7 +328,7 @@ namespace VALRABEX
 								bt.colRomb =SpriteBatch.HSV2RGB(46f/60.0f,0.22f,0.84f);
 							}
 						}
-						maxTop = bt.Top+bt.Height+(int)(GD.Height/50);
+						maxTop = bt.Top+bt.Height+GD.Height/50;
 							cnt++;
 						}
 					}

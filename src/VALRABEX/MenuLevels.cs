@@ -66,7 +66,7 @@ namespace VALRABEX
 			wd = Margin;
 			ht = Margin;
 
-			ButtonSticker bt = new ButtonSticker(GD,spriteBatch,wd,(int)ht,txCollect);
+			ButtonSticker bt = new ButtonSticker(GD,spriteBatch,wd,ht,txCollect);
 
 			bt._font = GD.Handy;
 			bt.Left = Width/2-wd*2+wd*(i%4);

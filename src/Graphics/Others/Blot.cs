@@ -45,7 +45,7 @@ namespace VALRABEX.Graphics
 		}
 		public void Iter()
 		{
-			float ffscale = 1.0f - (float)(i) / (float)(LifeTime);
+			float ffscale = 1.0f - (float)i / LifeTime;
 			GD.SetRenderTarget(resTex);
 
 			GD.Clear(new Color(255, 255, 255, 0));
