@@ -346,7 +346,6 @@ namespace MusicNote
 				mMenu.Resize(GD.Width, GD.Height - (int)(SizeCircle / 2 + PositionCircle.Y));
 				// СПИСОК
 				WidthList = (int)(bgListV.Width * .8f * bgListScale);
-				dHeight = GD.Height - offsetYmCat;
 
 				// MESSAGE
 				MSG.Resize((int)(GD.Width / 4f * 3));
@@ -420,7 +419,6 @@ namespace MusicNote
 				mMenu.Resize(GD.Width, GD.Height - (int)(SizeCircle / 2 + PositionCircle.Y));
 				// СПИСОК
 				WidthList = GD.Width;
-				dHeight = (int)(bgListH.Height * .8f * bgListScale);
 				// MESSAGE
 				MSG.Resize((int)(GD.Height / 4f * 2.5f));
 
@@ -441,8 +439,7 @@ namespace MusicNote
 				tbTitle.SetFontSizeByHeight((int)(GD.fontSize * 1.1f));
 				tbTitle.ForceUpdate();
 
-				double angle = 0;
-				angle = -PI / 36;
+				double angle = -PI / 36;
 				_50x50.Left = (int)(PositionCircle.X + (float)(Math.Cos(angle) * (SizeCircle / 2f + HeightH / 2d) - WidthHC / 2f));
 				_50x50.Top = (int)(PositionCircle.Y + (float)(Math.Sin(angle) * (SizeCircle / 2f + HeightH / 2d) - HeightH / 2f));
 
@@ -986,8 +983,6 @@ namespace MusicNote
 		// TAP UP
 		public void OnTapUp(Vector2 coords)
 		{
-			Vector2 newItem = new Vector2(coords.X, coords.Y);
-
 			LastMouseCoords = null;
 			LastMouseMoveCoords = null;
 			FirstMouseCoords = null;
@@ -1405,8 +1400,7 @@ namespace MusicNote
 		void ChangeScoreText()
 		{
 			string st = dbGM.Scores.ToString();
-			int scoresNum = dbGM.Scores;
-			if (scoresNum >= 9000) st = "9000+";
+			if (dbGM.Scores >= 9000) st = "9000+";
 			tbScores.Text = "Scores: " + st;
 		}
 
@@ -1472,8 +1466,6 @@ namespace MusicNote
 					dbGM.hlp_5RA = true;
 					Applods();
 				}
-				string si = " +" + (10 * (inRow == 3 ? inRow : 1));
-
 				if (inRow == 3)
 				{
 					CurrentPhrase = "m_3inrow";

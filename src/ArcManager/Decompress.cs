@@ -37,7 +37,6 @@ namespace ArcManager
 			// получаем информацию с Pack файла из assets
 			System.IO.Stream rawResource = Content.GetAsset.Open(infile);
 			InputStream rawFile = new BufferedInputStream(rawResource);
-			int fileLen = rawFile.Available(); //длина файла
 			
 			Byte[] b = new byte[8];
 			rawFile.Read(b); //читаем первые 8 байт с файла

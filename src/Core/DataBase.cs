@@ -361,7 +361,6 @@ namespace Core
 
 			if (!sharedPref.Contains ("Build"))
 				return;
-			int bd = sharedPref.GetInt ("Build", Build);
 			hlp_Mis = sharedPref.GetBoolean ("hlp_Mis", false);
 			hlp_Game5 = sharedPref.GetBoolean ("hlp_Game5", false);
 			hlp_Game20 = sharedPref.GetBoolean ("hlp_Game20", false);

@@ -60,7 +60,6 @@ namespace Core
 		public string ReadString()
 		{
 			int val = _buffer[_pos++];
-			char[] dest = new char[val];
 
 			string s = System.Text.Encoding.UTF8.GetString(_buffer, _pos, val);
 			_pos += val;

@@ -133,10 +133,7 @@ namespace VALRABEX {
             Height = height;
 
             resTex.ChangeSize(Width, Height);
-            bool reg = GD.Width > GD.Height;
-            int topIndex = reg ? Height / 10 : Height / 17;
-            int widthMe = (int)(Width - Width / 4.5f * 2);
-            topIndex = (int)(Height / 10.0f);
+            int topIndex = (int)(Height / 10.0f);
             int ind = 0;
 
             tbAuthors[ind].Left = (int)(Width / 4.5f);
@@ -175,7 +172,6 @@ namespace VALRABEX {
             GD.Clear(new Android.Graphics.Color(255, 255, 255, 0));
             spriteBatch.Begin();
 
-            int maxWidth = Width / 3;
             for (int i = 0; i < Controls.Count(); i++) {
                 TextBoxGame bt = Controls[i] as TextBoxGame;
                 if (bt.Top + bt.Width > 0 && bt.Top < Height) {

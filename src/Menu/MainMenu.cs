@@ -139,7 +139,6 @@ namespace VALRABEX {
         protected void OA(object sender, EventArgs e) { }
         protected void onClickButtonMenu(object sender, EventArgs e)
         {
-            ButtonCategory bt = sender as ButtonCategory;
             (new Java.Lang.Thread(() =>
             {
                 ReDrawing = true;
@@ -162,7 +161,6 @@ namespace VALRABEX {
             GD.Clear(new Android.Graphics.Color(255, 255, 255, 0));
             spriteBatch.Begin();
 
-            int maxWidth = Width / 3;
             for (int i = 0; i < Controls.Count(); i++)
             {
                 ButtonCategory bt = Controls[i] as ButtonCategory;

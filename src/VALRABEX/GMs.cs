@@ -81,7 +81,6 @@ namespace VALRABEX
             CurCategory = Category;
             CountSongs = 5;
 			Songs = CountSongs;
-			Songs = CountSongs;
 			MakeQuestsList();
 
 
@@ -133,7 +132,6 @@ namespace VALRABEX
 				ChangeInd();
 				CountSongs = songsCnt;
 				Songs = CountSongs;
-				Songs = CountSongs;
 				MakeQuestsList();
                 LocalScores = 0;
                 mLocalScores = 2f;
@@ -166,7 +164,6 @@ namespace VALRABEX
 				mLocalScores = 2f;
 				CurCategory = Category;
 				ChangeInd();
-				Songs = CountSongs;
 				Songs = CountSongs;
 				MakeQuestsList();
 			}
@@ -387,14 +384,11 @@ namespace VALRABEX
 
 
             int Genre = dbGM.Songs[Question].genre;
-            int Artist_Gender = -1;
             if (CurCategory.name != "")
             {
                 Genre = dbGM.Songs[Question].genre;
-				Artist_Gender = dbGM.Artists[dbGM.Songs[Question].artist].gender;
             }
             System.Collections.Generic.List<int> ListSongsForAnswers = MakeListAnswers2(Question, Genre);
-			int Year = dbGM.Songs[Question].year;
 
             System.Collections.Generic.List<int> artists = new System.Collections.Generic.List<int>();
 
@@ -520,12 +514,10 @@ namespace VALRABEX
 
 			if (IndCurCategory >= 0)
             {
-                category rez = dbGM.Levels[IndCurCategory];
 				dbGM.Levels[IndCurCategory] = CurCategory;
             }
             else
             {
-                category rez = dbGM.Categories[-IndCurCategory - 1];
 				dbGM.Categories[-IndCurCategory - 1] = CurCategory;                
             }
             

@@ -347,7 +347,6 @@ namespace VALRABEX
 		}
 		protected void onClickButtonAnswer(object sender, EventArgs e)
 		{
-			ButtonCategory bt = sender as ButtonCategory;
 			new Java.Lang.Thread(()=>{
 				ReDrawing = true;
 				OnAnswer(sender,e);
@@ -360,7 +359,6 @@ namespace VALRABEX
 			int j = bt.Index;
 			if (j<0)
 			{
-				j=-j-1;
 				return;
 			}
 			else
@@ -414,7 +412,6 @@ namespace VALRABEX
 
 			spriteBatch.Begin();
 
-			int sizA = Width/3;
 			for (int i = 0; i < Controls.Count; i++) {
 				ButtonCategory bt = Controls[i] as ButtonCategory;
 				if(bt.Top+bt.Width+bt.OffsetY>0 && bt.Top+bt.OffsetY<this.Height)

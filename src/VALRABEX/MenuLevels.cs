@@ -160,7 +160,6 @@ namespace VALRABEX
 		}
 		protected void onClickButtonAnswer(object sender, EventArgs e)
 		{
-			ButtonSticker bt = sender as ButtonSticker;
 			new Java.Lang.Thread(()=>{
 				ReDrawing = true;
 				OnAnswer(sender,e);
@@ -196,17 +195,11 @@ namespace VALRABEX
 
 			spriteBatch.Begin();
 
-			int sizA = Width/3;
-			int cInRow2 = 0;
-			int cInCol = 0;
 			for (int i = 0; i < Controls.Count; i++) {
 				ButtonSticker bt = Controls[i] as ButtonSticker;
 				if(bt.Top+bt.Width+bt.OffsetY>0 && bt.Top+bt.OffsetY<this.Height)
 				{
 					bt.Refresh ();
-
-					cInRow2 = System.Math.Max(bt.Left + bt.Width,cInRow2);
-					cInCol =  System.Math.Max(bt.Top + bt.Height,cInCol);
 				}
 			}
 
