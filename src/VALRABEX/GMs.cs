@@ -335,7 +335,7 @@ namespace VALRABEX
                 MakeQuestsList();
             answers.Clear();
 
-            int uf = 0;
+            int tries = 0;
             int qi = 0;
             qi = rnd.Next(quests.Count);
             System.Collections.Generic.List<int> list = new System.Collections.Generic.List<int>();
@@ -344,8 +344,8 @@ namespace VALRABEX
                 qi = rnd.Next(quests.Count);
 				if (dbGM.Songs[quests[qi]].popul <= LastPopul && (LastArtists.IndexOf(dbGM.Songs[quests[qi]].artist) == -1 || miniCat))
                     list.Add(qi);
-                uf++;
-            } while (uf < 25 && uf < quests.Count);
+                tries++;
+            } while (tries < 25 && tries < quests.Count);
 
             if (list.Count > 0)
             {
