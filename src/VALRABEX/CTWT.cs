@@ -75,7 +75,7 @@ namespace VALRABEX
 				{
 					//примерный средний размер 1 буквы
 					int avSym = (int)(wid*1.1f / Text.Length);
-					int cntInLength =(int) ((float)Width/ avSym);
+					int cntInLength =Math.Max(1,(int) ((float)Width/ avSym));
 					int last=0;
 					System.Text.StringBuilder sb = new System.Text.StringBuilder(Text);
 					for(int i=0;i < Text.Length;i+= cntInLength)

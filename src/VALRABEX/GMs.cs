@@ -380,7 +380,7 @@ namespace VALRABEX
 			
             LastPopul = dbGM.Songs[Question].popul;
 
-			quests.RemoveAt(qi);
+			quests.Remove(Question);
 
 
             int Genre = dbGM.Songs[Question].genre;

@@ -79,23 +79,25 @@ namespace MusicNote.Tests
 		}
 
 		// 30 px text in a 300 px box, from one line high: a long text breaks at spaces (one two three / four five six /
-		// seven eight nine / ten), a word without one stays whole
+		// seven eight nine / ten), a word without one stays whole; in a box narrower than a letter, a word a line
 		[Theory]
-		[InlineData("one two three four five six seven eight nine ten", 4)]
-		[InlineData("onetwothreefourfivesixseveneightnineten", 1)]
-		public void Update_WrapsLongTextAtSpaces_AndGrowsHeight(string text, int lines)
+		[InlineData("one two three four five six seven eight nine ten", 300, 4)]
+		[InlineData("onetwothreefourfivesixseveneightnineten", 300, 1)]
+		[InlineData("one two three", 10, 3)]
+		public void Update_WrapsLongTextAtSpaces_AndGrowsHeight(string text, int width, int lines)
 		{
 			ctwt c = null;
-			app.Run(gd =>
+			// a wrapping that never ends fails the test instead of stopping the run
+			Assert.True(System.Threading.Tasks.Task.Run(() => app.Run(gd =>
 			{
 				c = new ctwt(gd);
-				c.Width = 300;
+				c.Width = width;
 				c.Height = 36;
 				c.SetFontSizeByHeight(30);
 				c.Text = text;
 				c.Update();
 				c.Release();
-			});
+			})).Wait(60000));
 			Assert.Equal((int)(lines * 30 * 1.2f), c.Height);
 		}
 

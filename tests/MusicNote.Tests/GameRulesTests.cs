@@ -111,6 +111,21 @@ namespace MusicNote.Tests
 			}
 		}
 
+		// a category left during a tune asks that tune again, and only it leaves the tunes still to ask
+		[Fact]
+		public void ReopeningACategory_AsksTheTuneItWasLeftOn_AndTakesOnlyThatOneOutOfTheQuestions()
+		{
+			foreach (int song in db.Categories[0].Songs)
+			{
+				category c = db.Categories[0];
+				c.LastSong = song;
+				db.Categories[0] = c;
+				_game game = new _game(db, db.Categories[0], 20, false);
+				Assert.Equal(song, game.NewLevel().Question);
+				Assert.Equal(db.Categories[0].Songs.Where(s => s != song), game.quests);
+			}
+		}
+
 		[Fact]
 		public void ClearCategory_PutsTheSlotBackToZero()
 		{
