@@ -151,6 +151,9 @@ namespace VALRABEX.Graphics
 			for (int i = 0; i < simbols.Count(); i++)
 				simbols[i].Release();
 			resTex.Release();
+			circlePhoto.Release();
+			if (Photo != null)
+				Photo.Release();
 		}
 	}
 	public class layerPlate // класс слоя пластинки

@@ -151,7 +151,7 @@ namespace VALRABEX.Graphics
 		/// </summary>
 		public static Color HSV2RGB(float h, float s, float v)
 		{
-			h *= 6f;
+			h = h % 1f * 6f;
 			int sector = (int)h;
 			float frac = h - sector;
 			float p = v * (1 - s);

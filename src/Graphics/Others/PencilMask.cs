@@ -240,7 +240,7 @@ namespace VALRABEX.Graphics
 				}
 				if (l == 0)
 				{
-					if (mpZ.Count == 0)
+					if (mpZ.Count == 0 || difLines && mpZ.Count == 1)
 					{
 						Done = true;
 						break;
@@ -274,7 +274,7 @@ namespace VALRABEX.Graphics
 					v = v.Normalize();
 				}
 				if (l == 0)
-					return;
+					break;
 
 				graphDev.SetRenderTarget(resTex);
 
