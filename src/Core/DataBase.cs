@@ -256,6 +256,8 @@ namespace Core
 			{
 				yes = true;
 				int min = Math.Min (l, m);
+				while (min > 1 && (l % min != 0 || m % min != 0))
+					min--; // наибольший общий делитель
 				if (min != 0 && min > 1) 
 				{ 
 					if (l % min == 0 && m % min == 0) 
