@@ -174,7 +174,7 @@ namespace VALRABEX {
 
             for (int i = 0; i < Controls.Count(); i++) {
                 TextBoxGame bt = Controls[i] as TextBoxGame;
-                if (bt.Top + bt.Width > 0 && bt.Top < Height) {
+                if (bt.Top + bt.Height > 0 && bt.Top < Height) {
                     bt.Refresh();
                 }
             }

@@ -53,6 +53,7 @@ namespace VALRABEX {
 
         public void Init()
         {
+            OnResize += ButtonCategory_OnResize;
             ButtonCategory_OnResize(this, EventArgs.Empty);
         }
 
@@ -60,7 +61,8 @@ namespace VALRABEX {
         void ButtonCategory_OnResize(object sender, EventArgs e)
         {
             Margin = Width / 40;
-            pMaskAns.Resize(_drawRect.Width - Margin * 2, _drawRect.Height - Margin * 2);
+            if (pMaskAns.resTex.Width != _drawRect.Width - Margin * 2 || pMaskAns.resTex.Height != _drawRect.Height - Margin * 2)
+                pMaskAns.Resize(_drawRect.Width - Margin * 2, _drawRect.Height - Margin * 2);
 
             scaleRomb = GD.Height / 40.0f / romb.Height;
         }

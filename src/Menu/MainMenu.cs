@@ -91,8 +91,8 @@ namespace VALRABEX {
                 ButtonCategory bt = Controls[i] as ButtonCategory;
                 if (bt != null)
                 {
-                    btMenu[i].lengthToRomb = btMenu[i].Width / 7;
                     btMenu[i].Width = reg ? Width / 3 : Width / 2;
+                    btMenu[i].lengthToRomb = btMenu[i].Width / 7;
                     btMenu[i].Height = (int)(GD.fontSize * 1.5f);
                     if (!reg)
                     {
@@ -152,7 +152,7 @@ namespace VALRABEX {
             for (int i = 0; i < Controls.Count; i++)
             {
                 ButtonCategory bt = Controls[i] as ButtonCategory;
-                if (bt.Top + bt.Width > 0 && bt.Top < Height)
+                if (bt.Top + bt.Height > 0 && bt.Top < Height)
                 {
                     bt.Update();
                 }
@@ -164,7 +164,7 @@ namespace VALRABEX {
             for (int i = 0; i < Controls.Count(); i++)
             {
                 ButtonCategory bt = Controls[i] as ButtonCategory;
-                if (bt.Top + bt.Width > 0 && bt.Top < Height)
+                if (bt.Top + bt.Height > 0 && bt.Top < Height)
                 {
                     bt.Refresh();
                 }

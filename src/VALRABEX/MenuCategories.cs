@@ -401,7 +401,7 @@ namespace VALRABEX
 
 				ButtonCategory bt = this.Controls[i] as ButtonCategory;
 
-				if(bt.Top+bt.Width>0 && bt.Top<this.Height)
+				if(bt.Top+bt.Height>0 && bt.Top<this.Height)
 				{
 					bt.Update();
 				}
@@ -414,7 +414,7 @@ namespace VALRABEX
 
 			for (int i = 0; i < Controls.Count; i++) {
 				ButtonCategory bt = Controls[i] as ButtonCategory;
-				if(bt.Top+bt.Width+bt.OffsetY>0 && bt.Top+bt.OffsetY<this.Height)
+				if(bt.Top+bt.Height+bt.OffsetY>0 && bt.Top+bt.OffsetY<this.Height)
 					bt.Refresh ();
 			}
 			GD.SetSecondRenderTarget();

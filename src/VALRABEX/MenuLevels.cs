@@ -184,7 +184,7 @@ namespace VALRABEX
 		{
 			for (int i = 0; i < this.Controls.Count; i++){
 				ButtonSticker bt = this.Controls[i] as ButtonSticker;
-				if(bt.Top+bt.Width+bt.OffsetY>0 && bt.Top+bt.OffsetY<this.Height)
+				if(bt.Top+bt.Height+bt.OffsetY>0 && bt.Top+bt.OffsetY<this.Height)
 				{
 					bt.Update();
 				}
@@ -197,7 +197,7 @@ namespace VALRABEX
 
 			for (int i = 0; i < Controls.Count; i++) {
 				ButtonSticker bt = Controls[i] as ButtonSticker;
-				if(bt.Top+bt.Width+bt.OffsetY>0 && bt.Top+bt.OffsetY<this.Height)
+				if(bt.Top+bt.Height+bt.OffsetY>0 && bt.Top+bt.OffsetY<this.Height)
 				{
 					bt.Refresh ();
 				}

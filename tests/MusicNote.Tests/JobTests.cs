@@ -19,6 +19,9 @@ namespace MusicNote.Tests
 				MainMenu menu = Device.Get<MainMenu>(d.Game, "mMenu");
 				string[] buttons = { "Play by levels", "Play by Categories", "More", "Other Games" };
 				d.WaitUntil(() => string.Join("|", menu.Controls.ConvertAll(c => ((ButtonCategory)c).Text)) == string.Join("|", buttons));
+				// each button's fill mask is laid out for the button's size on this screen, inside its margins
+				foreach (ButtonCategory b in menu.Controls)
+					Assert.Equal(b.Width - b.Width / 40 * 2, b.pMaskAns.resTex.Width);
 				Assert.Contains("MediaPlayer start " + d.Home + "/Documents/dat/tmp1.mid", d.Printed);
 			}
 		}
