@@ -153,7 +153,7 @@ namespace MusicNote
 		float GlobalVolume = 0;
 		int FadingVolume = 0;
 
-		public Queue<NewMessage> nm;
+		public System.Collections.Concurrent.ConcurrentQueue<NewMessage> nm;
 
 		int NEWLEVELING = 0;
 		ButtonAnswer answeredButton;
@@ -276,7 +276,7 @@ namespace MusicNote
 			tapeFlag[5] = txCollect.GetTexture("lv_white");
 			scale_Tape = Math.Max(GD.Width, GD.Height) / (float)tapeFlag[0].Width * 0.99f;
 				
-			nm = new Queue<NewMessage>();
+			nm = new System.Collections.Concurrent.ConcurrentQueue<NewMessage>();
 			lg = new Logo(GD, spriteBatch, txCollect);
 
 			PC = new PlateCenter(GD, txCollect, 128);
@@ -1618,7 +1618,7 @@ namespace MusicNote
 			NewMessage message;
 			if (nm.Count > 0&&MSG.Opacity==0&&lastStateTurning==GameStates.None)
 			{
-				message = nm.Dequeue();
+				nm.TryDequeue(out message);
 				MSG.ChangeText(message.Title, message.Text, message.Buttons, message.param);
 				MSG.Show();
 				Blocked = false;
@@ -2275,6 +2275,7 @@ namespace MusicNote
 			if (pPlayed)
 			{
 				midi.Start();
+				pPlayed = false;
 			}
 		}
 

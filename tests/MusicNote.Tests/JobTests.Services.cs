@@ -92,6 +92,13 @@ namespace MusicNote.Tests
 
 				d.Do("resume");
 				Assert.EndsWith("MediaPlayer pause\n" + music, d.Printed);
+
+				// once the tune has ended, a pause and a resume start nothing
+				Device.Get<Android.Media.MediaPlayer>(d.Game, "midi").Stop();
+				string ended = d.Printed;
+				d.Do("pause");
+				d.Do("resume");
+				Assert.DoesNotContain("MediaPlayer start", d.Printed.Substring(ended.Length));
 			}
 		}
 	}
